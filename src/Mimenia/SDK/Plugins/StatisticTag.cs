@@ -1,0 +1,43 @@
+using UnityEngine;
+
+
+namespace Mimenia.SDK.Plugins{
+	/// <summary>
+	/// Byte-backed and numbered by position, so inserting a member renumbers later ones.
+	/// </summary>
+	public enum StatisticTag : byte {
+		/// <summary>
+		/// Zero, so an unassigned tag reads as NONE.
+		/// </summary>
+		NONE,
+		PURCHASE,
+		QUEST_RANDOM_DROP,
+		QUEST,
+		DROP,
+		LEVELUP,
+		TUTORIAL,
+		DAILY_BONUS,
+		PROMO,
+		FRIEND_REWARD,
+		ACHIEVE,
+		DEBUG,
+		DIRECT_FOLLOW,
+		VOTE_REQUEST,
+		VOTE_FOLLOW,
+		TOWN_NAMED,
+		BUILD,
+		REPAIR,
+		BUILD_SPEEDUP,
+		COMPLETE,
+		RECIPE,
+		RECIPE_SPEEDUP,
+		REFRESH,
+		BUY,
+		SELL,
+		SLOTBUY,
+		SALE,
+		DESTROY,
+		HIRE
+	}
+
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+
+/**
+ * Wrap a text to enhance readability, reflecting the difference between
+ * a writing intended for paper and the one for screen.
+ */
+public class SimpleTextWrap
+{
+	/// <summary>
+	/// Line width used when no width is passed.
+	/// </summary>
+	public static int	charPerLineDefault	= 32;
+		
+	public SimpleTextWrap() {
+	}
+	
+	/// <summary>
+	/// A negative width means the default; a negative first-line width means the per-line width.
+	/// </summary>
+	public static string Wrap(string inputStr, int charPerLine = -1, int charFirstLine = -1)
+	{
+		if (charPerLine < 0) {
+			charPerLine = charPerLineDefault;
+		}
+		if (charFirstLine < 0) {
+			charFirstLine = charPerLine;
+		}
+		// Words are packed from the end backwards, so the first-line width applies to the block
+		// appended first, which holds the last words.
+		string[]				temp				= inputStr.Split(new char[] { ' ' });
+		System.Text.StringBuilder	sb					= new System.Text.StringBuilder();
+		var							lastWord			= temp.Length - 1;
+		var							charPerCurrentLine	= charFirstLine;
+		var							charCurrentLine		= temp[temp.Length-1].Length;
+		for (int i = temp.Length - 2; i >= 0; i--) {
+			// The +1 counts the separating space.
+			if (charCurrentLine + temp[i].Length + 1 > charPerCurrentLine) {
+				for (int j = i + 1; j <= lastWord; j++) {
+					sb.Append(temp[j]);
+					sb.Append(' ');
+					Debug.Log(sb);
+				}
+				sb.Append('\n');
+				charCurrentLine = 0;
+				lastWord = i;
+				charPerCurrentLine = charPerLine;
+			}
+			charCurrentLine += temp[i].Length + 1;
+		}
+		// The leftover leading words form the final block; each word keeps a trailing space.
+		if (charCurrentLine != 0) {
+			for (int i = 0; i <= lastWord; i++) {
+				sb.Append(temp[i]);
+				sb.Append(' ');
+			}				
+		}
+		return sb.ToString();
+	}
+}
