@@ -1,0 +1,91 @@
+// Stand-in for the Unity engine (a host program that is not here): the application, platform,
+// console log, time and resources.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        internal static RuntimePlatform s_Platform = MachinePlatform();
+
+        /// <summary>This machine's platform unless the host set EngineHost.Platform.</summary>
+        public static RuntimePlatform platform => s_Platform;
+
+        /// <summary>EngineHost.PersistentDataPath, created when read.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                Directory.CreateDirectory(EngineHost.PersistentDataPath);
+                return EngineHost.PersistentDataPath;
+            }
+        }
+
+        internal static RuntimePlatform MachinePlatform()
+        {
+            return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
+                : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer
+                : RuntimePlatform.LinuxPlayer;
+        }
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXPlayer,
+        WindowsPlayer,
+        Android,
+        LinuxPlayer
+    }
+
+    /// <summary>The console log: messages to standard output, errors to standard error.</summary>
+    public static class Debug
+    {
+        public static void Log(object message) => Console.WriteLine("[Log] " + message);
+        public static void LogWarning(object message) => Console.WriteLine("[Warning] " + message);
+        public static void LogError(object message) => Console.Error.WriteLine("[Error] " + message);
+        public static void LogException(Exception exception) => Console.Error.WriteLine("[Exception] " + exception);
+    }
+
+    /// <summary>Game time, advanced by EngineHost.Frame in steps of EngineHost.DeltaTime.</summary>
+    public static class Time
+    {
+        public static float deltaTime => EngineHost.DeltaTime;
+
+        /// <summary>Game seconds since EngineHost.Start.</summary>
+        public static float time => (float)EngineHost.s_Time;
+    }
+
+    /// <summary>Game data: Resources/&lt;path&gt;.json or .txt beside the program; art is a placeholder Sprite.</summary>
+    public static class Resources
+    {
+        /// <summary>A TextAsset (null when no file), a Sprite named after the path's last part, else null.</summary>
+        public static T Load<T>(string path) where T : Object
+        {
+            string name = Path.GetFileName(path);
+            if (typeof(T) == typeof(Sprite))
+            {
+                return new Sprite { name = name } as T;
+            }
+            if (typeof(T).IsAssignableFrom(typeof(TextAsset)))
+            {
+                foreach (string extension in new[] { ".json", ".txt" })
+                {
+                    string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + extension);
+                    if (File.Exists(file))
+                    {
+                        return new TextAsset(File.ReadAllText(file)) { name = name } as T;
+                    }
+                }
+            }
+            return null;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) => this.text = text;
+
+        public string text { get; }
+    }
+}
