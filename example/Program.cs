@@ -1,0 +1,17 @@
+using System;
+
+/// <summary>
+/// The start: does the engine's part (builds each scene, runs frames, sends taps and clicks) and
+/// prints what the game shows.
+/// </summary>
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Console.WriteLine("== Effects and animations ==");
+        EffectsExample.Run();
+        Console.WriteLine();
+        Console.WriteLine("== Player, items and the save ==");
+        PlayerExample.Run();
+    }
+}
