@@ -13,5 +13,8 @@ public static class Program
         Console.WriteLine();
         Console.WriteLine("== Player, items and the save ==");
         PlayerExample.Run();
+        Console.WriteLine();
+        Console.WriteLine("== Payments, the storehouse and the windows ==");
+        StorehouseExample.Run();
     }
 }

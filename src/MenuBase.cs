@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Mimenia.SDK;
-using Mimenia.SDK.Data;
 
 /// <summary>
 /// Provide base functionality for GUI menu

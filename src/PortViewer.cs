@@ -1,6 +1,5 @@
 using System;
 using Mimenia.SDK;
-using Mimenia.SDK.AssetLoading;
 using Mimenia.SDK.GUI;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -2,7 +2,6 @@ using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.GUI;
 using Mimenia.SDK.Items;
-using Mimenia.SDK.Items.PlayerItems;
 using Mimenia.SDK.Plugins;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,7 +61,7 @@ public static class UIExtendStorageInterface {
         if (!_storage.TryUpgrade()) {
             Payment.PurchaseShortage(_storage.UpgradePrice(), StatisticTag.STORAGE_UPGRADE,
                 () => ExtendStorage(_storage, _viewObject),
-                img: _viewObject);
+                null, _viewObject);
         } else {
             UIStorageInterface.Show(_storage).ShowUpdateAnimation(oldSize, _storage.Size);
         }

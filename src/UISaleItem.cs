@@ -38,6 +38,7 @@ public class UISaleItem : WindowBase {
     }
 
     public override void Open() {
+        base.Open();
         saleButton.onClick.AddListener(SaleItem);
         upButton.onClick.AddListener(Up);
         downButton.onClick.AddListener(Down);

@@ -1,10 +1,11 @@
 using System;
+using System.Collections.Generic;
 
 namespace Mimenia.SDK.Entities
 {
     /// <summary>
-    /// The entities of a player's farm: they are saved with the player under "entities" and
-    /// read after the player's other sections.
+    /// The entities of a player's farm, placed ("list") or kept in storage ("storage"): they are
+    /// saved with the player under "entities" and read after the player's other sections.
     /// </summary>
     public class EntitiesController
     {
@@ -15,26 +16,72 @@ namespace Mimenia.SDK.Entities
 
         public Player Player { get; private set; }
 
+        private readonly List<EntityBase> entities = new List<EntityBase>();
+        private readonly List<EntityBase> storage = new List<EntityBase>();
+
         public EntitiesController(Player player)
         {
             Player = player;
         }
 
         /// <summary>
-        /// The entities' states under "list", one JsonObject each.
+        /// The placed entity of that name, or null.
         /// </summary>
-        public JsonObject Serialize()
+        public EntityBase GetEntity(string name)
         {
-            return new JsonObject { { "list", new JsonArray() } };
+            return entities.Find(e => e.EntityData.name == name);
         }
 
         /// <summary>
-        /// Reads the entities of a save (null for a new player), then raises OnLoaded.
+        /// The stored buildings of that entity id.
+        /// </summary>
+        public List<EntityBase> GetEntitiesInStorage(int entityId)
+        {
+            return storage.FindAll(e => e.EntityData.id == entityId);
+        }
+
+        /// <summary>
+        /// Takes one stored building of that kind away.
+        /// </summary>
+        public void RemoveEntityFromStorage(EntityData entity)
+        {
+            storage.Remove(storage.Find(e => e.EntityData.id == entity.id));
+        }
+
+        /// <summary>
+        /// The entities' states, one JsonObject each.
+        /// </summary>
+        public JsonObject Serialize()
+        {
+            return new JsonObject { { "list", Write(entities) }, { "storage", Write(storage) } };
+        }
+
+        /// <summary>
+        /// Reads the entities of a save (null for a new player: EntityDatabase.Start), then raises
+        /// OnLoaded.
         /// </summary>
         public void Deserialize(JsonObject data)
         {
+            data = data ?? EntityDatabase.instance.Start;
+            Read(entities, data.Get("list", new JsonArray()));
+            Read(storage, data.Get("storage", new JsonArray()));
             if (OnLoaded != null)
                 OnLoaded(this);
+        }
+
+        private static JsonArray Write(List<EntityBase> list)
+        {
+            var array = new JsonArray(list.Count);
+            foreach (var entity in list)
+                array.Add(entity.Serialize());
+            return array;
+        }
+
+        private void Read(List<EntityBase> list, JsonArray array)
+        {
+            list.Clear();
+            foreach (JsonObject json in array)
+                list.Add(new EntityBase { Player = Player, EntityData = EntityDatabase.instance[json.Get("id", -1)] });
         }
     }
 }
