@@ -1,7 +1,11 @@
 // Stand-in for the Unity engine (a host program that is not here): the application, platform,
-// console log, time and resources.
+// console log, time, resources and JsonUtility.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -59,10 +63,14 @@ namespace UnityEngine
     /// <summary>Game data: Resources/&lt;path&gt;.json or .txt beside the program; art is a placeholder Sprite.</summary>
     public static class Resources
     {
-        /// <summary>A TextAsset (null when no file), a Sprite named after the path's last part, else null.</summary>
+        /// <summary>A TextAsset (null when no file), a Sprite named after the path's last part, a registered prefab, else null.</summary>
         public static T Load<T>(string path) where T : Object
         {
             string name = Path.GetFileName(path);
+            if (typeof(T) == typeof(GameObject))
+            {
+                return EngineHost.Prefabs.GetValueOrDefault(path) as T;
+            }
             if (typeof(T) == typeof(Sprite))
             {
                 return new Sprite { name = name } as T;
@@ -87,5 +95,53 @@ namespace UnityEngine
         public TextAsset(string text) => this.text = text;
 
         public string text { get; }
+    }
+
+    /// <summary>Unity's JSON serializer, reading only.</summary>
+    public static class JsonUtility
+    {
+        /// <summary>Sets the serialized fields (public or [SerializeField], not [NonSerialized]) from the JSON's same-named members, in base classes too; the others keep their values.</summary>
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            using (JsonDocument document = JsonDocument.Parse(json))
+            {
+                Overwrite(document.RootElement, objectToOverwrite);
+            }
+        }
+
+        private static object Overwrite(JsonElement json, object target)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && json.TryGetProperty(f.Name, out JsonElement value))
+                    {
+                        f.SetValue(target, Read(value, f.FieldType, f.GetValue(target)));
+                    }
+                }
+            }
+            return target;
+        }
+
+        private static object Read(JsonElement json, Type type, object old)
+        {
+            if (type.IsPrimitive || type.IsEnum || type == typeof(string))
+            {
+                return json.Deserialize(type);
+            }
+            if (type.IsArray || type.IsGenericType)
+            {
+                Type item = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                Array array = Array.CreateInstance(item, json.GetArrayLength());
+                int i = 0;
+                foreach (JsonElement e in json.EnumerateArray())
+                {
+                    array.SetValue(Read(e, item, null), i++);
+                }
+                return type.IsArray ? array : Activator.CreateInstance(type, array);
+            }
+            return Overwrite(json, old ?? type.GetConstructor(Type.EmptyTypes)?.Invoke(null) ?? RuntimeHelpers.GetUninitializedObject(type));
+        }
     }
 }

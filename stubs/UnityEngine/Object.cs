@@ -86,6 +86,7 @@ namespace UnityEngine
                 }
             }
             root.name = source.name + "(Clone)";
+            root.m_ActiveSelf |= EngineHost.Prefabs.ContainsValue(source);
 
             Transform t = root.m_Transform;
             if (parent is not null)

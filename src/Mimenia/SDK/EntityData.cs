@@ -1,3 +1,4 @@
+using Mimenia.SDK.Entities;
 using Mimenia.SDK.Items;
 using UnityEngine;
 
@@ -14,5 +15,23 @@ namespace Mimenia.SDK
         /// What the building sells for.
         /// </summary>
         public Item sellPrice;
+        public EntityCategory Category;
+        /// <summary>
+        /// The player's level that unlocks it.
+        /// </summary>
+        public int unlockLevel;
+        public EntityMap map;
+        /// <summary>
+        /// Its place on the map unless saved.
+        /// </summary>
+        public Vector3 position;
+        /// <summary>
+        /// Its EntityBase class; null for EntityBase.
+        /// </summary>
+        public string className;
+        /// <summary>
+        /// Its inspector settings as JSON, or null.
+        /// </summary>
+        public string settings;
     }
 }

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using Mimenia.SDK.Entities;
 using Mimenia.SDK.Items;
 using UnityEngine;
 
@@ -30,6 +33,12 @@ namespace Mimenia.SDK
         }
 
         public IEnumerable<EntityData> All { get { return entities.Values; } }
+
+        public IEnumerable<EntityData> GetByCategory(EntityCategory category)
+        {
+            return entities.Values.Where(e => e.Category == category);
+        }
+
         /// <summary>
         /// A new player's entities, in the shape of EntitiesController's save.
         /// </summary>
@@ -43,12 +52,26 @@ namespace Mimenia.SDK
                 {
                     id = json.Get("id", -1),
                     name = json.Get("name", ""),
-                    sellPrice = new Item(json.Get("sell", new JsonObject()))
+                    sellPrice = new Item(json.Get("sell", new JsonObject())),
+                    Category = json.Get("category", EntityCategory.HOUSE),
+                    unlockLevel = json.Get("level", 1),
+                    map = new EntityMap { MapSize = Vector(json.Get<JsonArray>("size", null), Vector3.one) },
+                    position = Vector(json.Get<JsonArray>("pos", null), Vector3.zero),
+                    className = json.Get<string>("class", null),
+                    settings = json.Get<JsonObject>("settings", null)?.ToString()
                 };
                 entity.icon = Resources.Load<Sprite>("Icons/" + entity.name);
                 entities[entity.id] = entity;
             }
             Start = data.Get("start", new JsonObject());
+        }
+
+        /// <summary>
+        /// [x, y, z] as a Vector3, or def.
+        /// </summary>
+        internal static Vector3 Vector(JsonArray xyz, Vector3 def)
+        {
+            return xyz == null ? def : new Vector3(Convert.ToSingle(xyz[0]), Convert.ToSingle(xyz[1]), Convert.ToSingle(xyz[2]));
         }
     }
 }

@@ -25,6 +25,27 @@ namespace Mimenia.SDK.Entities
         }
 
         /// <summary>
+        /// The placed entities (the list itself).
+        /// </summary>
+        public List<EntityBase> GetEntities()
+        {
+            return entities;
+        }
+
+        public List<EntityBase> GetEntities(EntityCategory category)
+        {
+            return entities.FindAll(e => e.EntityData.Category == category);
+        }
+
+        /// <summary>
+        /// Its number among the placed entities of its kind, from 1; 0 when it is not placed.
+        /// </summary>
+        public int GetEntityNo(EntityBase entity)
+        {
+            return entities.FindAll(e => e.EntityData == entity.EntityData).IndexOf(entity) + 1;
+        }
+
+        /// <summary>
         /// The placed entity of that name, or null.
         /// </summary>
         public EntityBase GetEntity(string name)
@@ -57,14 +78,19 @@ namespace Mimenia.SDK.Entities
         }
 
         /// <summary>
-        /// Reads the entities of a save (null for a new player: EntityDatabase.Start), then raises
-        /// OnLoaded.
+        /// Reads the entities of a save (null for a new player: EntityDatabase.Start), each placed
+        /// one made anew as its data's class, then raises OnLoaded.
         /// </summary>
         public void Deserialize(JsonObject data)
         {
             data = data ?? EntityDatabase.instance.Start;
-            Read(entities, data.Get("list", new JsonArray()));
-            Read(storage, data.Get("storage", new JsonArray()));
+            entities.ForEach(e => e.Destroy(true));
+            entities.Clear();
+            foreach (JsonObject json in data.Get("list", new JsonArray()))
+                entities.Add(EntityBase.Create(this, json));
+            storage.Clear();
+            foreach (JsonObject json in data.Get("storage", new JsonArray()))
+                storage.Add(new EntityBase { Player = Player, Controller = this, EntityData = EntityDatabase.instance[json.Get("id", -1)] });
             if (OnLoaded != null)
                 OnLoaded(this);
         }
@@ -75,13 +101,6 @@ namespace Mimenia.SDK.Entities
             foreach (var entity in list)
                 array.Add(entity.Serialize());
             return array;
-        }
-
-        private void Read(List<EntityBase> list, JsonArray array)
-        {
-            list.Clear();
-            foreach (JsonObject json in array)
-                list.Add(new EntityBase { Player = Player, EntityData = EntityDatabase.instance[json.Get("id", -1)] });
         }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Mimenia.SDK.Entities
 {
@@ -9,17 +11,99 @@ namespace Mimenia.SDK.Entities
     {
         public Player Player { get; internal set; }
         public EntityData EntityData { get; internal set; }
+        public EntitiesController Controller { get; internal set; }
         /// <summary>
         /// The object that shows it on the map; null when it has none.
         /// </summary>
         public GameObject ViewGameObject { get; set; }
+
+        public EntityMap Map
+        {
+            get { return EntityData.map; }
+        }
+
+        public Vector3 ViewObjectPosition
+        {
+            get { return ViewGameObject.transform.localPosition; }
+        }
+
+        public Vector3 ViewObjectWorldPosition
+        {
+            get { return ViewGameObject.transform.position; }
+        }
+
+        public int GetUnlockLevel()
+        {
+            return EntityData.unlockLevel;
+        }
+
+        /// <summary>
+        /// The player's level reached its unlock level.
+        /// </summary>
+        public bool IsUnlocked()
+        {
+            return Player.level >= GetUnlockLevel();
+        }
+
+        /// <summary>
+        /// Sets up a new entity, before its view is made.
+        /// </summary>
+        protected virtual void Init()
+        {
+        }
+
+        /// <summary>
+        /// A new entity of its data's class (else EntityBase): settings, Init, view, saved state.
+        /// </summary>
+        internal static EntityBase Create(EntitiesController controller, JsonObject json)
+        {
+            var data = EntityDatabase.instance[json.Get("id", -1)];
+            var type = Array.Find(typeof(EntityBase).Assembly.GetTypes(), t => t.Name == data.className) ?? typeof(EntityBase);
+            var entity = (EntityBase)Activator.CreateInstance(type);
+            entity.Player = controller.Player;
+            entity.Controller = controller;
+            entity.EntityData = data;
+            if (data.settings != null)
+                JsonUtility.FromJsonOverwrite(data.settings, entity);
+            entity.Init();
+            var prefab = Resources.Load<GameObject>("Entities/" + data.name);
+            var view = entity.ViewGameObject = prefab ? Object.Instantiate(prefab) : new GameObject(data.name);
+            view.AddComponent<EntityView>().Entity = entity;
+            foreach (var part in view.GetComponentsInChildren<IEntityView>(true))
+                part.Init(entity, data);
+            entity.Deserialize(json);
+            return entity;
+        }
+
+        /// <summary>
+        /// Takes it off the map, unless all are being cleared.
+        /// </summary>
+        public virtual void Destroy(bool _isClearing = false, bool _removeViewObject = true)
+        {
+            if (!_isClearing)
+                Controller.GetEntities().Remove(this);
+            if (_removeViewObject)
+                Object.Destroy(ViewGameObject);
+        }
 
         /// <summary>
         /// Its state in the save.
         /// </summary>
         public virtual JsonObject Serialize()
         {
-            return new JsonObject { { "id", EntityData.id } };
+            var data = new JsonObject { { "id", EntityData.id } };
+            if (ViewGameObject)
+                data["pos"] = new JsonArray { ViewObjectPosition.x, ViewObjectPosition.y, ViewObjectPosition.z };
+            return data;
+        }
+
+        /// <summary>
+        /// Reads its saved state (null for none).
+        /// </summary>
+        public virtual void Deserialize(JsonObject data)
+        {
+            if (ViewGameObject)
+                ViewGameObject.transform.localPosition = EntityDatabase.Vector(JSONHelper.Get<JsonArray>(data, "pos"), EntityData.position);
         }
     }
 }
