@@ -16,5 +16,8 @@ public static class Program
         Console.WriteLine();
         Console.WriteLine("== Payments, the storehouse and the windows ==");
         StorehouseExample.Run();
+        Console.WriteLine();
+        Console.WriteLine("== The port, the boat, the airplane and the order desks ==");
+        PortExample.Run();
     }
 }

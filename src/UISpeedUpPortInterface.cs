@@ -73,7 +73,7 @@ public class UISpeedUpPortInterface : WindowBase {
         int appearLevel = _questManager.appearLevel;
         if (Player.Current.level < appearLevel) {
             SoaringText.instance.Init (appearLevel, 1);
-        } else if (_questManager.ReturnTime < 0 && !Boat.instance.available) {
+        } else if (_questManager.ReturnTime <= 0 && !Boat.instance.available) {
             SoaringText.instance.Init (Language.Get (localeKey));
         } else if (Boat.instance.available) {
             // The skip dialog appears only when no bonus was given and skipping is allowed.

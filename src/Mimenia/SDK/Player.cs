@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Items;
+using Mimenia.SDK.Quests;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 
@@ -48,6 +49,12 @@ namespace Mimenia.SDK
         public bool Loaded { get; private set; }
         public PlayerItems Items { get; private set; }
         public EntitiesController Entities { get; private set; }
+        /// <summary>
+        /// The quest managers beside the player: the orders of the desk and the airplane, the
+        /// boat's cargo.
+        /// </summary>
+        public QuestManagerBasic BoardQuests;
+        public QuestManagerBoat BoatQuests;
 
         /// <summary>
         /// Clocks.time of the save this player was loaded from (of the load, for a new player).

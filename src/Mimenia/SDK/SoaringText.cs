@@ -23,5 +23,13 @@ namespace Mimenia.SDK
             text.text = message;
             gameObject.SetActive(true);
         }
+
+        /// <summary>
+        /// Mode 1: the level to reach first.
+        /// </summary>
+        public void Init(int level, int mode)
+        {
+            Init(Language.Get("need_level", level));
+        }
     }
 }
