@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Mimenia.SDK;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Plugins;
+using Mimenia.SDK.Quests;
 using UnityEngine;
 
 /// <summary>
@@ -15,7 +16,12 @@ public static class PlayerExample
     {
         EngineHost.Start();
         bool saved = Player.HaveSaves;
-        var player = new GameObject("Player").AddComponent<Player>();
+        var go = new GameObject("Player");
+        go.SetActive(false);
+        var player = go.AddComponent<Player>();
+        player.CitizenQuests = go.AddComponent<QuestManagerBasic>();
+        player.CitizenQuests.key = "citizen";
+        go.SetActive(true);
         Player.OnLevelUp += LevelUp;
         EngineHost.Frame();
         var items = player.Items;

@@ -19,5 +19,11 @@ public static class Program
         Console.WriteLine();
         Console.WriteLine("== The port, the boat, the airplane and the order desks ==");
         PortExample.Run();
+        Console.WriteLine();
+        Console.WriteLine("== Reminders, statistics and the offerwall ==");
+        PluginsExample.Run();
+        Console.WriteLine();
+        Console.WriteLine("== The trader ==");
+        TraderExample.Run();
     }
 }

@@ -8,7 +8,6 @@ using Mimenia.SDK.Quests;
 using Mimenia.SDK.SocialPlatforms;
 using Mimenia.SDK.Tools;
 using JetBrains.Annotations;
-using Pathfinding;
 using UnityEngine;
 
 public class EntityTrader : EntityRepairable
@@ -430,6 +429,7 @@ public class EntityTrader : EntityRepairable
     protected override void Init()
     {
         base.Init();
+        Player.OnLevelUp += Refresh;
         Traders.Add(this);
         if (_targetObject != null)
             _targetObject.onReturn += OnReturn;
@@ -717,7 +717,7 @@ public class EntityTrader : EntityRepairable
         {
             // When the player is short of the goods, the shortage purchase is offered. On success
             // the sale is tried again; on cancel, the slots not yet sent are emptied.
-            Payment.PurchaseShortage(GetItemsSelling(), StatisticTag.PLAYER_SELLING_OUT, delegate
+            Payment.PurchaseShortage(PlayerItems.AddItemsToListWithoutDuplicates(GetItemsSelling()), StatisticTag.PLAYER_SELLING_OUT, delegate
             {
                 Sell();
             }, delegate

@@ -5,6 +5,7 @@ using Mimenia.SDK;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Plugins;
+using Mimenia.SDK.Quests;
 using Mimenia.SDK.Tools;
 using UnityEngine;
 using Xunit;
@@ -32,7 +33,12 @@ public class PlayerTests : IDisposable
     static Player Scene()
     {
         EngineHost.Start();
-        var player = new GameObject("Player").AddComponent<Player>();
+        var go = new GameObject("Player");
+        go.SetActive(false);
+        var player = go.AddComponent<Player>();
+        player.CitizenQuests = go.AddComponent<QuestManagerBasic>();
+        player.CitizenQuests.key = "citizen";
+        go.SetActive(true);
         EngineHost.Frame();
         return player;
     }

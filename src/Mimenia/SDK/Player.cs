@@ -51,10 +51,11 @@ namespace Mimenia.SDK
         public EntitiesController Entities { get; private set; }
         /// <summary>
         /// The quest managers beside the player: the orders of the desk and the airplane, the
-        /// boat's cargo.
+        /// boat's cargo, the citizens' (the trader's stock).
         /// </summary>
         public QuestManagerBasic BoardQuests;
         public QuestManagerBoat BoatQuests;
+        public QuestManagerBasic CitizenQuests;
 
         /// <summary>
         /// Clocks.time of the save this player was loaded from (of the load, for a new player).

@@ -46,14 +46,14 @@ namespace Mimenia.SDK.Entities
         }
 
         /// <summary>
-        /// Sets up a new entity, before its view is made.
+        /// Sets up a new entity once its view stands at its data's position, before its view's parts.
         /// </summary>
         protected virtual void Init()
         {
         }
 
         /// <summary>
-        /// A new entity of its data's class (else EntityBase): settings, Init, view, saved state.
+        /// A new entity of its data's class (else EntityBase): settings, view, Init, saved state.
         /// </summary>
         internal static EntityBase Create(EntitiesController controller, JsonObject json)
         {
@@ -65,10 +65,11 @@ namespace Mimenia.SDK.Entities
             entity.EntityData = data;
             if (data.settings != null)
                 JsonUtility.FromJsonOverwrite(data.settings, entity);
-            entity.Init();
             var prefab = Resources.Load<GameObject>("Entities/" + data.name);
             var view = entity.ViewGameObject = prefab ? Object.Instantiate(prefab) : new GameObject(data.name);
+            view.transform.localPosition = data.position;
             view.AddComponent<EntityView>().Entity = entity;
+            entity.Init();
             foreach (var part in view.GetComponentsInChildren<IEntityView>(true))
                 part.Init(entity, data);
             entity.Deserialize(json);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Mimenia.SDK.IAP;
 using Mimenia.SDK.Plugins;
 using UnityEngine;
 
@@ -15,6 +16,10 @@ namespace Mimenia.SDK.Items
         /// Any player's item changed: id, change (negative for a removal), source object, tag.
         /// </summary>
         public static event Action<int, int, GameObject, StatisticTag> OnGlobalItemsUpdate;
+        /// <summary>
+        /// A good was bought in the store.
+        /// </summary>
+        public static event Action<VirtualGood> OnGlobalPurchased;
         /// <summary>
         /// This player's item changed: id, change (negative for a removal), tag.
         /// </summary>

@@ -3,18 +3,12 @@ using System;
 
 using UnityEngine;
 using Mimenia.SDK;
-using Mimenia.SDK.Items.PlayerItems.Entities.Components;
 using Mimenia.SDK.Tutorial;
 using Mimenia.SDK.Tools;
 using Mimenia.SDK.BannerRouter;
 using Mimenia.SDK.Entities;
-using Mimenia.SDK.Items.PlayerItems;
 using Mimenia.SDK.officeActions;
-using Mimenia.SDK.Items.Specific.Personal;
 using Mimenia.SDK.IAP;
-using Mimenia.SDK.Items.PlayerItems.zAchievement;
-using Mimenia.SDK.Items.PlayerItems.Travel;
-using Mimenia.SDK.Items.Specific.Personal.Entities.Components.Animals;
 using Mimenia.SDK.SocialPlatforms;
 
 namespace Mimenia.SDK.Plugins
@@ -179,8 +173,8 @@ namespace Mimenia.SDK.Plugins
 		{
 			if (Application.platform != RuntimePlatform.Android) return;
 
-			// Cancels IDs 0 through 9 only.
-			for (int i = 0; i < 10; i++)
+			// Cancels IDs 0 through 19, every ID this class schedules.
+			for (int i = 0; i < 20; i++)
 				LocalNotification.CancelNotification(i);
 		}
 	

@@ -1,21 +1,14 @@
 using System;
 using Mimenia.SDK;
-using Mimenia.SDK.Items.PlayerItems.Travel;
-using Mimenia.SDK.Items.PlayerItems;
 using Mimenia.SDK.Tools;
 using UnityEngine;
-using Mimenia.SDK.Events;
 using Mimenia.SDK.officeActions;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Tutorial;
-using Mimenia.SDK.Watchers;
 using Mimenia.SDK.IAP;
-using Mimenia.SDK.Items.PlayerItems.zAchievement;
 using Mimenia.SDK.BannerRouter;
 using Mimenia.SDK.Config;
 using Mimenia.SDK.SocialPlatforms;
-using Mimenia.SDK.cachedGraphics;
-using Mimenia.SDK.Monetization;
 
 namespace Mimenia.SDK.Plugins
 {

@@ -6,7 +6,6 @@ using Mimenia.SDK.IAP;
 using Mimenia.SDK.Items;
 using Mimenia.SDK.Tools;
 using Mimenia.SDK.Entities;
-using Mimenia.SDK.Items.PlayerItems;
 
 namespace Mimenia.SDK.Plugins
 {

@@ -73,6 +73,14 @@ namespace Mimenia.SDK.Quests
         }
 
         /// <summary>
+        /// A new quest of the generator's, not added to the active quests.
+        /// </summary>
+        public QuestInfo GenerateQuest(TaskGenerator generator)
+        {
+            return generator.Generate(null);
+        }
+
+        /// <summary>
         /// Adds random rows of "quests", starting at start, up to "count" quests.
         /// </summary>
         protected void Fill(long start)

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Mimenia.SDK;
+using Mimenia.SDK.BannerRouter;
+using Mimenia.SDK.IAP;
+using Mimenia.SDK.Plugins;
+using Mimenia.SDK.Tools;
+using TapjoyUnity;
+using UnityEngine;
+using Xunit;
+using static PluginsExample;
+
+public class PluginsTests : IDisposable
+{
+    readonly string dir = Path.Combine(Path.GetTempPath(), "plugins-tests-" + Guid.NewGuid().ToString("N"));
+    readonly List<int> balances = new List<int>();
+
+    /// <summary>
+    /// The example's scene on Android with a new player loaded; the balances Tapjoy answers are kept.
+    /// </summary>
+    public PluginsTests()
+    {
+        EngineHost.Start();
+        EngineHost.PersistentDataPath = dir;
+        Scene();
+        EngineHost.Frame();
+        Tapjoy.OnGetCurrencyBalanceResponse += (c, b) => balances.Add(b);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(dir, true);
+    }
+
+    static int Gems
+    {
+        get { return player.Items.ItemCount(2); }
+    }
+
+    static void Resume(long pausedFor)
+    {
+        EngineHost.Pause(true);
+        Set(typeof(Statistics), "pauseTime", Clocks.UnixTime - pausedFor);
+        EngineHost.Pause(false);
+    }
+
+    static object Preloaded()
+    {
+        return typeof(Statistics).GetField("exLoadEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+    }
+
+    [Fact]
+    public void StatisticsStaysOneAndItsFirstSessionWithoutSavesEndsAfterAPauseOfMoreThan180s()
+    {
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Statistics>());
+        Assert.True(Statistics.FirstSession);
+        Statistics.PreloaderPhase(3, 2);
+        Assert.Equal("loading_3_s1_2", Preloaded());
+        Resume(181);
+        Assert.False(Statistics.FirstSession);
+    }
+
+    [Fact]
+    public void TheFirstSessionGoesOnAfterAShortPauseOrWithoutAPlayerAndIsNotOneWithASave()
+    {
+        Resume(170);
+        Assert.True(Statistics.FirstSession);
+        UnityEngine.Object.Destroy(player.gameObject);
+        Resume(181);
+        Assert.True(Statistics.FirstSession);
+        Statistics.PreloaderPhase(4);
+        Assert.Equal("loading_4_s1", Preloaded());
+
+        EngineHost.Start();
+        Scene();
+        EngineHost.Frame();
+        Assert.False(Statistics.FirstSession);
+        Statistics.PreloaderPhase(5);
+        Assert.Equal("loading_4_s1", Preloaded());
+    }
+
+    [Fact]
+    public void UnlicensedStatisticsSendNoEventsOnLevelUp()
+    {
+        player.Items.AddItem(3, 300, null, 0);
+        Assert.Equal(8, player.level);
+        Assert.Empty(BannerRouter.Events);
+    }
+
+    [Fact]
+    public void TapjoyAsksTheBalanceOnConnectThenSpendsAnEarnedAmountAndCreditsItAsGems()
+    {
+        Tapjoy.Connect();
+        Assert.Equal(new[] { 0 }, balances);
+        Assert.Equal(1, Shown("Com video"));
+        int gems = Gems;
+        Tapjoy.Credit(25);
+        Tapjoy.GetCurrencyBalance();
+        Assert.Equal(gems + 25, Gems);
+        Assert.Equal(0, balances[1]);
+    }
+
+    [Fact]
+    public void ACreditWithin5sIsAskedForAgainEvery2sAndAddedOnceTheTimeIsPast()
+    {
+        Tapjoy.Connect();
+        int gems = Gems;
+        Tapjoy.Credit(25);
+        Tapjoy.Credit(10);
+        EngineHost.Seconds(2);
+        Assert.Equal(gems + 25, Gems);
+        Set(tapjoy, "lastTimeAdd", Clocks.time - 5);
+        EngineHost.Seconds(2);
+        Tapjoy.GetCurrencyBalance();
+        Assert.Equal(gems + 35, Gems);
+        Assert.Equal(new[] { 0, 10, 10, 0 }, balances);
+    }
+
+    [Fact]
+    public void ABannerComesEvery180sFromLevel8BoughtOrNotAndTheUserLevelFollowsLoadsAndLevelUps()
+    {
+        Assert.Equal(1, Tapjoy.UserLevel);
+        Tapjoy.Connect();
+        EngineHost.Seconds(360);
+        Assert.Equal(1, Shown("Com video"));
+        BankBundles.Bought = "pack";
+        player.Items.AddItem(3, 300, null, 0);
+        Assert.Equal(8, Tapjoy.UserLevel);
+        Tapjoy.Connect();
+        EngineHost.Seconds(360);
+        Assert.Equal(3, Shown("Com video"));
+    }
+
+    [Fact]
+    public void OffersShowTheOfferwallReadyAgainEachTimeOrNoInternetWithoutAPlacement()
+    {
+        Set(typeof(TapjoyMimenia), "place", null);
+        TapjoyMimenia.ShowOffers();
+        Assert.Equal("No internet connection", soaring.text);
+        Tapjoy.Connect();
+        TapjoyMimenia.ShowOffers();
+        TapjoyMimenia.ShowOffers();
+        Assert.Equal(2, Shown("Default"));
+    }
+
+    [Fact]
+    public void TheOffersButtonOpensTheOfferwallOnRelease()
+    {
+        Tapjoy.Connect();
+        Press();
+        Assert.Equal(1, Shown("Default"));
+    }
+}
