@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Mimenia.SDK;
+using Mimenia.SDK.Entities;
 using Mimenia.SDK.Plugins;
 using Mimenia.SDK.Quests;
 using Mimenia.SDK.Tools;
@@ -10,64 +11,46 @@ using TapjoyUnity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Note = Mimenia.SDK.Plugins.PushNotifications.EntityCategoryNote;
 
 /// <summary>
-/// The plug-ins on Android: the statistics' first session, reminders while paused, the offerwall
-/// with its currency, banner and button.
+/// The plug-ins on Android: the statistics' first session, the offerwall, the reminders.
 /// </summary>
 public static class PluginsExample
 {
     public static Player player;
     public static Text soaring;
     public static TapjoyMimenia tapjoy;
-    public static TapJoyButton button;
 
     public static void Run()
     {
         EngineHost.Start();
         EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "plugins-example");
-        if (Directory.Exists(EngineHost.PersistentDataPath))
-            Directory.Delete(EngineHost.PersistentDataPath, true);
+        File.Delete(Player.SavePath);
         Scene();
-        Action<string, Action> step = (what, act) =>
+        Console.WriteLine("Statistics {0}, first session {1}", UnityEngine.Object.FindObjectsOfType<Statistics>().Length, Statistics.FirstSession);
+        foreach (var (what, act) in new (string, Action)[] { ("Loaded", EngineHost.Frame), ("Offerwall button", Press), ("Tapjoy connects", Tapjoy.Connect),
+            ("An offer pays 25", () => Tapjoy.Credit(25)), ("Another 10 at once", () => Tapjoy.Credit(10)),
+            ("Clock 6 s on, 2 s", () => { Set(tapjoy, "lastTimeAdd", Clocks.time - 6); EngineHost.Seconds(2); }), ("Offerwall button", Press),
+            ("180 s", () => EngineHost.Seconds(180)), ("+300 xp, connects again, 360 s", () => { player.Items.AddItem(3, 300, null, 0); Tapjoy.Connect(); EngineHost.Seconds(360); }) })
         {
             act();
-            Console.WriteLine("{0}: level {1}, gems {2} | Tapjoy level {3}, banners {4}, offerwalls {5} | {6}", what, player.level, player.Items.ItemCount(2),
+            Console.WriteLine("{0}: level {1}, gems {2}, Tapjoy level {3}, banners {4}, offerwalls {5} {6}", what, player.level, player.Items.ItemCount(2),
                 Tapjoy.UserLevel, Shown("Com video"), Shown("Default"), soaring.text);
             soaring.text = "";
-        };
-        step("Loaded", () =>
-        {
-            EngineHost.Frame();
-            Console.Write("statistics {0}, first session {1}; ", UnityEngine.Object.FindObjectsOfType<Statistics>().Length, Statistics.FirstSession);
-        });
-        step("Offerwall button", Press);
-        step("Tapjoy connects", Tapjoy.Connect);
-        step("An offer pays 25", () => Tapjoy.Credit(25));
-        step("Another pays 10 at once", () => Tapjoy.Credit(10));
-        step("6 s on the clock, 2 s", () =>
-        {
-            Set(tapjoy, "lastTimeAdd", Clocks.time - 6);
-            EngineHost.Seconds(2);
-        });
-        step("Offerwall button", Press);
-        step("180 s", () => EngineHost.Seconds(180));
-        step("+300 xp, connects again", () =>
-        {
-            player.Items.AddItem(player.Items.Experience.id, 300, null, 0);
-            Tapjoy.Connect();
-        });
-        step("360 s", () => EngineHost.Seconds(360));
+        }
+        Load((20, 20), (6, 10), (6, 3), (7, 5));
         EngineHost.Pause(true);
-        Console.WriteLine("Paused: saved {0}", Player.HaveSaves);
+        Console.WriteLine("Farmhouse 20 h, fields 10 and 3 h, bakery 5 h; paused: " + string.Join(", ", LocalNotification.Scheduled.OrderBy(p => p.Key)
+            .Select(p => p.Key + " " + Clocks.SecToTime(p.Value.delay) + " " + p.Value.title + ": " + p.Value.message)));
         Set(typeof(Statistics), "pauseTime", Clocks.UnixTime - 200);
         EngineHost.Pause(false);
-        Console.WriteLine("Resumed 200 s later: first session {0}", Statistics.FirstSession);
+        Console.WriteLine("Resumed 200 s later: reminders {0}, first session {1}", LocalNotification.Scheduled.Count, Statistics.FirstSession);
     }
 
     /// <summary>
-    /// The scene as a scene file holds it: the player with its citizens' quests, the floating text, two statistics objects
-    /// (the second as a scene loaded again brings it), Tapjoy and its button; on Android.
+    /// The player, the floating text, the reminders, two statistics (as a scene loaded again
+    /// brings), Tapjoy and its button; on Android.
     /// </summary>
     public static void Scene()
     {
@@ -76,15 +59,26 @@ public static class PluginsExample
         player.CitizenQuests = player.gameObject.AddComponent<QuestManagerBasic>();
         player.CitizenQuests.key = "citizen";
         soaring = Add<Text>("text");
-        var parts = new Component[] { player, soaring, Add<SoaringText>("Soaring", "text", soaring), Add<Statistics>("Statistics"), Add<Statistics>("Statistics"),
-            tapjoy = Add<TapjoyMimenia>("Tapjoy"), button = Add<TapJoyButton>("OffersButton") };
-        foreach (var part in parts)
+        var notes = new[] { new Note { categoty = EntityCategory.Field, tag = "NOTIF_Field" }, new Note { categoty = EntityCategory.Factory, tag = "NOTIF_Factory" } };
+        foreach (var part in new Component[] { player, soaring, Add<SoaringText>("Soaring", "text", soaring), Add<Statistics>("Statistics"), Add<Statistics>("Statistics"),
+            Add<PushNotifications>("Reminders", "dayTags", new[] { "NOTIF_Day1", "NOTIF_Day2", "NOTIF_Day3" }, "entityTags", notes),
+            tapjoy = Add<TapjoyMimenia>("Tapjoy"), Add<TapJoyButton>("OffersButton") })
             part.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// Loads a save of these entities, each with a job ending in so many hours.
+    /// </summary>
+    public static void Load(params (int id, double hours)[] jobs)
+    {
+        File.WriteAllText(Player.SavePath, "{\"level\":" + player.level + ",\"entities\":{\"list\":[" + string.Join(",", jobs.Select(j => "{\"id\":" + j.id
+            + ",\"jobs\":[{\"i\":4,\"c\":1,\"e\":" + (Clocks.time + (long)(j.hours * 3600)) + "}]}")) + "]}}");
+        player.Load();
     }
 
     public static void Press()
     {
-        button.OnPointerUp(new PointerEventData());
+        UnityEngine.Object.FindObjectOfType<TapJoyButton>().OnPointerUp(new PointerEventData());
     }
 
     public static int Shown(string placement)
@@ -93,7 +87,7 @@ public static class PluginsExample
     }
 
     /// <summary>
-    /// Sets a private field of the game's (static when target is a type), as time passing would.
+    /// Sets a private field (static when target is a type), as time passing would.
     /// </summary>
     public static void Set(object target, string field, object value)
     {

@@ -20,10 +20,13 @@ public static class Program
         Console.WriteLine("== The port, the boat, the airplane and the order desks ==");
         PortExample.Run();
         Console.WriteLine();
-        Console.WriteLine("== Reminders, statistics and the offerwall ==");
-        PluginsExample.Run();
-        Console.WriteLine();
         Console.WriteLine("== The trader ==");
         TraderExample.Run();
+        Console.WriteLine();
+        Console.WriteLine("== Sowing, harvesting and the ancients ==");
+        FarmExample.Run();
+        Console.WriteLine();
+        Console.WriteLine("== Reminders, statistics and the offerwall ==");
+        PluginsExample.Run();
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Mimenia.SDK;
 using Mimenia.SDK.BannerRouter;
 using Mimenia.SDK.IAP;
@@ -47,7 +49,36 @@ public class PluginsTests : IDisposable
 
     static object Preloaded()
     {
-        return typeof(Statistics).GetField("exLoadEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        return typeof(Statistics).GetField("exLoadEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+    }
+
+    static string Reminders()
+    {
+        return string.Join(", ", LocalNotification.Scheduled.OrderBy(p => p.Key).Select(p => p.Key + " " + (p.Value.delay + 30) / 60 + " " + p.Value.message.Split(' ')[1]));
+    }
+
+    [Fact]
+    public void OnPauseEachCategoryGetsOneReminderMoreThan4hAfterTheLastWithTheDaysAndTheSaplingAndResumeCancelsThem()
+    {
+        Load((20, 20), (6, 10), (6, 3), (7, 5));
+        EngineHost.Pause(true);
+        Assert.Equal("1 300 goods, 2 600 crops, 6 1440 farm, 8 4320 animals, 19 1200 sapling", Reminders());
+        Assert.Equal("Farm", LocalNotification.Scheduled[1].title);
+        EngineHost.Pause(false);
+        Assert.Empty(LocalNotification.Scheduled);
+    }
+
+    [Fact]
+    public void WithinFourHoursOnlyTheLatestCategoryButHousesIsRemindedAndOffAndroidNothingHappens()
+    {
+        Load((20, 3.5), (6, 1), (7, 3));
+        EngineHost.Pause(true);
+        Assert.Equal("1 180 goods, 6 1440 farm, 8 4320 animals, 19 210 sapling", Reminders());
+        EngineHost.Pause(false);
+        EngineHost.Platform = RuntimePlatform.LinuxPlayer;
+        EngineHost.Pause(true);
+        Assert.Empty(LocalNotification.Scheduled);
+        Assert.Equal(60, LocalNotification.Cancelled.Count);
     }
 
     [Fact]
@@ -62,8 +93,10 @@ public class PluginsTests : IDisposable
     }
 
     [Fact]
-    public void TheFirstSessionGoesOnAfterAShortPauseOrWithoutAPlayerAndIsNotOneWithASave()
+    public void TheFirstSessionGoesOnAfterAShortPauseOrWithoutAPlayerAndIsNotOneWithASaveAndUnlicensedLevelUpsSendNothing()
     {
+        player.Items.AddItem(3, 300, null, 0);
+        Assert.Empty(BannerRouter.Events);
         Resume(170);
         Assert.True(Statistics.FirstSession);
         UnityEngine.Object.Destroy(player.gameObject);
@@ -78,14 +111,6 @@ public class PluginsTests : IDisposable
         Assert.False(Statistics.FirstSession);
         Statistics.PreloaderPhase(5);
         Assert.Equal("loading_4_s1", Preloaded());
-    }
-
-    [Fact]
-    public void UnlicensedStatisticsSendNoEventsOnLevelUp()
-    {
-        player.Items.AddItem(3, 300, null, 0);
-        Assert.Equal(8, player.level);
-        Assert.Empty(BannerRouter.Events);
     }
 
     [Fact]

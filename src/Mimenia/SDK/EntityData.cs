@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Mimenia.SDK.Entities;
 using Mimenia.SDK.Items;
 using UnityEngine;
@@ -33,5 +34,17 @@ namespace Mimenia.SDK
         /// Its inspector settings as JSON, or null.
         /// </summary>
         public string settings;
+        private readonly Dictionary<System.Type, object> read = new Dictionary<System.Type, object>();
+
+        /// <summary>
+        /// Its settings read as T, once; null when it has none.
+        /// </summary>
+        public T GetSettings<T>() where T : class, new()
+        {
+            object value = null;
+            if (settings != null && !read.TryGetValue(typeof(T), out value))
+                JsonUtility.FromJsonOverwrite(settings, read[typeof(T)] = value = new T());
+            return (T)value;
+        }
     }
 }

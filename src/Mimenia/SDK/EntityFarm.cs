@@ -15,5 +15,21 @@ namespace Mimenia.SDK
         {
             return item.Category == ItemCategory.Crop && Player.Current.Items.ItemCount(item.id) <= item.Count;
         }
+
+        /// <summary>
+        /// A crop grows on it.
+        /// </summary>
+        public bool IsWorking()
+        {
+            return GetData<ComponentJobQueueData>().GotJob();
+        }
+
+        /// <summary>
+        /// Its crop is ripe, waiting to be harvested.
+        /// </summary>
+        public bool IsReady()
+        {
+            return GetData<ComponentJobQueueData>().GotDrop();
+        }
     }
 }

@@ -16,6 +16,7 @@ namespace Mimenia.SDK.Entities
         /// The object that shows it on the map; null when it has none.
         /// </summary>
         public GameObject ViewGameObject { get; set; }
+        private ComponentJobQueueData jobs;
 
         public EntityMap Map
         {
@@ -52,8 +53,22 @@ namespace Mimenia.SDK.Entities
         {
         }
 
+        public T GetSettings<T>() where T : class, new()
+        {
+            return EntityData.GetSettings<T>();
+        }
+
         /// <summary>
-        /// A new entity of its data's class (else EntityBase): settings, view, Init, saved state.
+        /// Its state part of type T (its job queue), or null.
+        /// </summary>
+        public T GetData<T>() where T : class
+        {
+            return jobs as T;
+        }
+
+        /// <summary>
+        /// A new entity of its data's class (else EntityBase): settings, job queue, view, Init,
+        /// saved state, then its view's parts.
         /// </summary>
         internal static EntityBase Create(EntitiesController controller, JsonObject json)
         {
@@ -65,14 +80,17 @@ namespace Mimenia.SDK.Entities
             entity.EntityData = data;
             if (data.settings != null)
                 JsonUtility.FromJsonOverwrite(data.settings, entity);
+            var queue = data.GetSettings<ComponentJobQueueSettings>();
+            if (queue != null && queue.recipes.Length > 0)
+                entity.jobs = new ComponentJobQueueData(entity, queue);
             var prefab = Resources.Load<GameObject>("Entities/" + data.name);
             var view = entity.ViewGameObject = prefab ? Object.Instantiate(prefab) : new GameObject(data.name);
             view.transform.localPosition = data.position;
             view.AddComponent<EntityView>().Entity = entity;
             entity.Init();
+            entity.Deserialize(json);
             foreach (var part in view.GetComponentsInChildren<IEntityView>(true))
                 part.Init(entity, data);
-            entity.Deserialize(json);
             return entity;
         }
 
@@ -95,6 +113,8 @@ namespace Mimenia.SDK.Entities
             var data = new JsonObject { { "id", EntityData.id } };
             if (ViewGameObject)
                 data["pos"] = new JsonArray { ViewObjectPosition.x, ViewObjectPosition.y, ViewObjectPosition.z };
+            if (jobs != null)
+                data["jobs"] = jobs.Serialize();
             return data;
         }
 
@@ -105,6 +125,8 @@ namespace Mimenia.SDK.Entities
         {
             if (ViewGameObject)
                 ViewGameObject.transform.localPosition = EntityDatabase.Vector(JSONHelper.Get<JsonArray>(data, "pos"), EntityData.position);
+            if (jobs != null)
+                jobs.Deserialize(JSONHelper.Get<JsonArray>(data, "jobs"));
         }
     }
 }

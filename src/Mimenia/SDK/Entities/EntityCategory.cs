@@ -9,6 +9,8 @@ namespace Mimenia.SDK.Entities
         OrderQueue,
         Storage,
         Decor,
-        Trader
+        Trader,
+        Field,
+        Factory
     }
 }

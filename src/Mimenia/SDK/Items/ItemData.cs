@@ -1,3 +1,4 @@
+using Mimenia.SDK.Entities;
 using UnityEngine;
 
 namespace Mimenia.SDK.Items
@@ -22,5 +23,13 @@ namespace Mimenia.SDK.Items
         /// The tag of the storage that holds this item; null when it takes no room.
         /// </summary>
         public string storage;
+
+        /// <summary>
+        /// The recipe of the target's jobs that makes this item, or null.
+        /// </summary>
+        public ItemCraftData GetRecipe(EntityBase target)
+        {
+            return target.GetSettings<ComponentJobQueueSettings>().RecipeList.Find(r => r.Item == this);
+        }
     }
 }

@@ -24,6 +24,10 @@ namespace Mimenia.SDK.Items
         /// This player's item changed: id, change (negative for a removal), tag.
         /// </summary>
         public event Action<int, int, StatisticTag> ItemsUpdatedEvent;
+        /// <summary>
+        /// A change of items is shown: it flies from (or, for Drop, falls out of) its object.
+        /// </summary>
+        public static event Action<OnItemUpdateStack> OnItemEffect;
 
         private readonly Dictionary<int, int> counts = new Dictionary<int, int>();
 
@@ -38,6 +42,59 @@ namespace Mimenia.SDK.Items
         public ItemData Coins { get { return ItemDatabase.instance.basicCurrency; } }
         public ItemData Gems { get { return ItemDatabase.instance.bankCurrency; } }
         public ItemData Experience { get { return ItemDatabase.instance.experience; } }
+
+        /// <summary>
+        /// One shown change of an item; IsFirstItem: the player held none before.
+        /// </summary>
+        public class OnItemUpdateStack
+        {
+            public readonly int ID, Count;
+            public GameObject Object;
+            public readonly DisplayType Display;
+            public readonly bool IsFirstItem;
+
+            public OnItemUpdateStack(int id, int count, GameObject obj, DisplayType display, bool isFirstItem)
+            {
+                ID = id;
+                Count = count;
+                Object = obj;
+                Display = display;
+                IsFirstItem = isFirstItem;
+            }
+        }
+
+        /// <summary>
+        /// Changes kept to be shown later.
+        /// </summary>
+        public class EffectStack
+        {
+            public List<OnItemUpdateStack> Stack { get; } = new List<OnItemUpdateStack>();
+        }
+
+        private EffectStack delayed;
+
+        /// <summary>
+        /// From now on changes are kept, not shown, until EffectDelayEnd.
+        /// </summary>
+        public void EffectDelayBegin()
+        {
+            delayed = new EffectStack();
+        }
+
+        /// <summary>
+        /// The changes kept since EffectDelayBegin; later ones are shown again.
+        /// </summary>
+        public EffectStack EffectDelayEnd()
+        {
+            var stack = delayed ?? new EffectStack();
+            delayed = null;
+            return stack;
+        }
+
+        public void EffectDelayExecute(EffectStack stack)
+        {
+            stack.Stack.ForEach(OnItemEffect.Execute);
+        }
 
         public PlayerItems(Player player)
         {
@@ -148,7 +205,7 @@ namespace Mimenia.SDK.Items
                         count = room;
                     }
                 }
-                Change(item.id, count, obj, tag);
+                Change(item.id, count, obj, tag, display);
             }
             return all;
         }
@@ -164,7 +221,7 @@ namespace Mimenia.SDK.Items
         public void RemoveItems(IList<Item> items, GameObject obj, StatisticTag tag, DisplayType display)
         {
             foreach (var item in AddItemsToListWithoutDuplicates(new List<Item>(items)))
-                Change(item.id, -Mathf.Min(item.Count, ItemCount(item.id)), obj, tag);
+                Change(item.id, -Mathf.Min(item.Count, ItemCount(item.id)), obj, tag, display);
             DeliverQueued();
         }
 
@@ -180,7 +237,7 @@ namespace Mimenia.SDK.Items
             AddItems(waiting, null, StatisticTag.NONE, ProcessMethod.Queue, DisplayType.Normal);
         }
 
-        private void Change(int id, int delta, GameObject obj, StatisticTag tag)
+        private void Change(int id, int delta, GameObject obj, StatisticTag tag, DisplayType display)
         {
             if (delta == 0)
                 return;
@@ -191,6 +248,11 @@ namespace Mimenia.SDK.Items
                 ItemsUpdatedEvent(id, delta, tag);
             if (OnGlobalItemsUpdate != null)
                 OnGlobalItemsUpdate(id, delta, obj, tag);
+            var effect = new OnItemUpdateStack(id, delta, obj, display, ItemCount(id) == delta);
+            if (delayed != null)
+                delayed.Stack.Add(effect);
+            else
+                OnItemEffect.Execute(effect);
         }
 
         /// <summary>
