@@ -34,7 +34,8 @@ public static class FarmExample
         var v = all.Select(e => e.ViewGameObject.GetComponent<EntityView>()).ToArray();
         var a = (EntityAncient)all[5];
         var log = "";
-        PlayerItems.OnItemEffect += e => log += string.Format(" {0} {1:+0;-0} from {2};", ItemDatabase.instance[e.ID].name, e.Count, e.Object.name);
+        Action<PlayerItems.OnItemUpdateStack> effect = e => log += string.Format(" {0} {1:+0;-0} from {2};", ItemDatabase.instance[e.ID].name, e.Count, e.Object.name);
+        PlayerItems.OnItemEffect += effect;
         Action<string, Action> step = (what, act) =>
         {
             log = "";
@@ -80,6 +81,7 @@ public static class FarmExample
             player.Load();
             Console.Write("loaded {0}, ", SwipeDistance.GetDistance(6));
         });
+        PlayerItems.OnItemEffect -= effect;
     }
 
     /// <summary>
