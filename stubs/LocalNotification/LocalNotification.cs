@@ -7,8 +7,6 @@ public static class LocalNotification
 {
     public enum NotificationExecuteMode
     {
-        Inexact,
-        Exact,
         ExactAndAllowWhileIdle
     }
 

@@ -28,8 +28,8 @@ public class SpawnPoolsDict : Dictionary<string, SpawnPool>
 /// <summary>Copies of prefabs: spawned ones live under the pool, despawned ones wait inactive for reuse.</summary>
 public class SpawnPool : MonoBehaviour
 {
-    /// <summary>The name in PoolManager.Pools; the GameObject's name when left empty.</summary>
-    public string poolName = "";
+    /// <summary>The name in PoolManager.Pools.</summary>
+    public string poolName;
 
     /// <summary>Prefabs that Spawn(string) finds by name (template objects, usually inactive).</summary>
     public readonly Dictionary<string, Transform> prefabs = new Dictionary<string, Transform>();
@@ -40,49 +40,31 @@ public class SpawnPool : MonoBehaviour
 
     private void Awake()
     {
-        if (string.IsNullOrEmpty(poolName))
-        {
-            poolName = gameObject.name;
-        }
         PoolManager.Pools[poolName] = this;
     }
 
-    private void OnDestroy()
+    /// <summary>Reuses or makes a copy under the pool at the prefab's pose, activates it, sends OnSpawned(this).</summary>
+    public Transform Spawn(string prefabName)
     {
-        if (PoolManager.Pools.TryGetValue(poolName, out SpawnPool pool) && ReferenceEquals(pool, this))
-        {
-            PoolManager.Pools.Remove(poolName);
-        }
-    }
-
-    public Transform Spawn(string prefabName) => Spawn(prefabs[prefabName]);
-
-    /// <summary>Spawns at the prefab's own position and rotation.</summary>
-    public Transform Spawn(Transform prefab) => Spawn(prefab, prefab.position, prefab.rotation);
-
-    /// <summary>Reuses or makes a copy under the pool at pos/rot, activates it, sends OnSpawned(this).</summary>
-    public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot)
-    {
+        Transform prefab = prefabs[prefabName];
         Transform instance = m_Despawned.Find(t => t && ReferenceEquals(m_PrefabOf[t], prefab));
         if (instance is null)
         {
-            instance = Instantiate(prefab, pos, rot, transform);
+            instance = Instantiate(prefab, prefab.position, prefab.rotation, transform);
             m_PrefabOf[instance] = prefab;
         }
         else
         {
             m_Despawned.Remove(instance);
             instance.SetParent(transform, true);
-            instance.position = pos;
-            instance.rotation = rot;
+            instance.position = prefab.position;
+            instance.rotation = prefab.rotation;
         }
         m_Spawned.Add(instance);
         instance.gameObject.SetActive(true);
         instance.gameObject.SendToAll("OnSpawned", this);
         return instance;
     }
-
-    public void Despawn(Transform instance) => Despawn(instance, transform);
 
     /// <summary>Sends OnDespawned(), deactivates instance and moves it under parent for reuse.</summary>
     public void Despawn(Transform instance, Transform parent)
@@ -106,7 +88,7 @@ public class SpawnPool : MonoBehaviour
         yield return new WaitForSeconds(seconds);
         if (IsSpawned(instance))
         {
-            Despawn(instance);
+            Despawn(instance, transform);
         }
     }
 

@@ -55,7 +55,7 @@ namespace TapjoyUnity
 
         internal static void Reset()
         {
-            OnConnectSuccess = OnConnectFailure = null;
+            OnConnectSuccess = null;
             OnGetCurrencyBalanceResponse = OnEarnedCurrency = null;
             OnGetCurrencyBalanceResponseFailure = null;
             IsConnected = false;

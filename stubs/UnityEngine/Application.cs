@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -60,10 +59,10 @@ namespace UnityEngine
         public static float time => (float)EngineHost.s_Time;
     }
 
-    /// <summary>Game data: Resources/&lt;path&gt;.json or .txt beside the program; art is a placeholder Sprite.</summary>
+    /// <summary>Game data: Resources/&lt;path&gt;.json beside the program; art is a placeholder Sprite.</summary>
     public static class Resources
     {
-        /// <summary>A TextAsset (null when no file), a Sprite named after the path's last part, a registered prefab, else null.</summary>
+        /// <summary>A registered prefab (or null), a Sprite named after the path's last part, else a TextAsset.</summary>
         public static T Load<T>(string path) where T : Object
         {
             string name = Path.GetFileName(path);
@@ -75,18 +74,8 @@ namespace UnityEngine
             {
                 return new Sprite { name = name } as T;
             }
-            if (typeof(T).IsAssignableFrom(typeof(TextAsset)))
-            {
-                foreach (string extension in new[] { ".json", ".txt" })
-                {
-                    string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + extension);
-                    if (File.Exists(file))
-                    {
-                        return new TextAsset(File.ReadAllText(file)) { name = name } as T;
-                    }
-                }
-            }
-            return null;
+            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+            return new TextAsset(File.ReadAllText(file)) { name = name } as T;
         }
     }
 
@@ -141,7 +130,7 @@ namespace UnityEngine
                 }
                 return type.IsArray ? array : Activator.CreateInstance(type, array);
             }
-            return Overwrite(json, old ?? type.GetConstructor(Type.EmptyTypes)?.Invoke(null) ?? RuntimeHelpers.GetUninitializedObject(type));
+            return Overwrite(json, old ?? type.GetConstructor(Type.EmptyTypes).Invoke(null));
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (a host program that is not here): the attributes scripts put on
-// their classes, fields and methods. Only RequireComponent and RuntimeInitializeOnLoadMethod act
-// here; the others are for the editor, which is not here.
+// their classes, fields and methods. Only RuntimeInitializeOnLoadMethod acts here; the others are
+// for the editor, which is not here.
 using System;
 
 namespace UnityEngine
@@ -26,12 +26,12 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>AddComponent of this class first adds a component of the required type if there is none.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent;
+        public RequireComponent(Type requiredComponent)
+        {
+        }
     }
 
     /// <summary>The static method runs once when the engine starts (EngineHost.Start's first call).</summary>

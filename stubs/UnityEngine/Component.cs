@@ -11,11 +11,9 @@ namespace UnityEngine
         internal GameObject m_GameObject;
         public Transform transform => m_GameObject.m_Transform;
         public GameObject gameObject => m_GameObject;
-        internal override string GetName() => m_GameObject is null ? base.GetName() : m_GameObject.name;
-        internal override void SetName(string value) => m_GameObject.name = value;
+        internal override string GetName() => m_GameObject.name;
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
 
@@ -108,17 +106,11 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName)
         {
             var routine = Messages.Send(this, methodName, null) as IEnumerator;
-            if (routine == null)
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
             return Coroutines.Start(this, routine, methodName);
         }
 
         /// <summary>Stops the coroutines of this behaviour started with StartCoroutine(methodName).</summary>
         public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.m_Method == methodName);
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => ReferenceEquals(c.m_Routine, routine));
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => ReferenceEquals(c, routine));
         public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
@@ -145,7 +137,7 @@ namespace UnityEngine
 
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
 
-        public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
+        public Quaternion localRotation { set => m_LocalRotation = value; }
 
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
 
@@ -172,14 +164,6 @@ namespace UnityEngine
         /// <summary>Moves this under p (null: the root), keeping the world or the local pose; activation follows p.</summary>
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            for (Transform t = p; t is not null; t = t.m_Parent)
-            {
-                if (ReferenceEquals(t, this))
-                {
-                    Debug.LogError("Cannot make a Transform a child of itself or of its children.");
-                    return;
-                }
-            }
             bool was = m_GameObject.activeInHierarchy;
             Vector3 worldPosition = position, worldScale = lossyScale;
             Quaternion worldRotation = rotation;

@@ -18,13 +18,12 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>A running coroutine, returned by StartCoroutine. Yielding it waits until it ends.</summary>
+    /// <summary>A running coroutine, returned by StartCoroutine. Yielding it, or an IEnumerator, waits until it ends.</summary>
     public sealed class Coroutine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
         internal string m_Method;
-        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal int m_ReadyFrame;
         internal double m_ReadyTime;
@@ -43,18 +42,12 @@ namespace UnityEngine
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
         {
-            if (routine == null)
-            {
-                Debug.LogError("StartCoroutine: routine is null");
-                return null;
-            }
             if (!owner.m_GameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
             var c = new Coroutine { m_Owner = owner, m_Routine = routine, m_Method = method };
-            c.m_Stack.Push(routine);
             s_All.Add(c);
             Step(c);
             return c;
@@ -71,60 +64,51 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs c to its next yield; a yielded IEnumerator runs nested, then its parent goes on.</summary>
+        /// <summary>Runs c to its next yield.</summary>
         private static void Step(Coroutine c)
         {
-            while (!c.m_Done)
+            IEnumerator e = c.m_Routine;
+            bool moved;
+            try
             {
-                IEnumerator e = c.m_Stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = e.MoveNext();
-                }
-                catch (Exception ex)
-                {
-                    Debug.LogException(ex);
-                    c.m_Done = true;
-                    return;
-                }
-                if (c.m_Done)
-                {
-                    return;
-                }
-                if (!moved)
-                {
-                    c.m_Stack.Pop();
-                    if (c.m_Stack.Count == 0)
-                    {
-                        Finish(c);
-                        return;
-                    }
-                    continue;
-                }
+                moved = e.MoveNext();
+            }
+            catch (Exception ex)
+            {
+                Debug.LogException(ex);
+                c.m_Done = true;
+                return;
+            }
+            if (c.m_Done)
+            {
+                return;
+            }
+            if (!moved)
+            {
+                Finish(c);
+                return;
+            }
 
-                c.m_WaitFor = null;
-                c.m_EndOfFrame = -1;
-                c.m_ReadyTime = 0;
-                c.m_ReadyFrame = EngineHost.s_FrameCount + 1;
-                switch (e.Current)
-                {
-                    case IEnumerator nested:
-                        c.m_Stack.Push(nested);
-                        continue;
-                    case Coroutine other:
-                        c.m_WaitFor = other.m_Done ? null : other;
-                        return;
-                    case WaitForSeconds wait:
-                        c.m_ReadyTime = EngineHost.s_Time + wait.m_Seconds;
-                        return;
-                    case WaitForEndOfFrame _:
-                        bool thisFrame = EngineHost.s_InFrame && !EngineHost.s_InEndOfFrame;
-                        c.m_EndOfFrame = EngineHost.s_FrameCount + (thisFrame ? 0 : 1);
-                        return;
-                    default:
-                        return;
-                }
+            c.m_WaitFor = null;
+            c.m_EndOfFrame = -1;
+            c.m_ReadyTime = 0;
+            c.m_ReadyFrame = EngineHost.s_FrameCount + 1;
+            switch (e.Current)
+            {
+                case Coroutine other:
+                    c.m_WaitFor = other.m_Done ? null : other;
+                    return;
+                case IEnumerator nested:
+                    Coroutine inner = Start(c.m_Owner, nested, null);
+                    c.m_WaitFor = inner == null || inner.m_Done ? null : inner;
+                    return;
+                case WaitForSeconds wait:
+                    c.m_ReadyTime = EngineHost.s_Time + wait.m_Seconds;
+                    return;
+                case WaitForEndOfFrame _:
+                    bool thisFrame = EngineHost.s_InFrame && !EngineHost.s_InEndOfFrame;
+                    c.m_EndOfFrame = EngineHost.s_FrameCount + (thisFrame ? 0 : 1);
+                    return;
             }
         }
 

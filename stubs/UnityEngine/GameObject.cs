@@ -73,16 +73,9 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        /// <summary>Adds it (and its [RequireComponent]s); on an active object it gets Awake and OnEnable at once.</summary>
+        /// <summary>Adds it; on an active object it gets Awake and OnEnable at once.</summary>
         public Component AddComponent(Type componentType)
         {
-            foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                if (GetComponent(required.m_Type0) is null)
-                {
-                    AddComponent(required.m_Type0);
-                }
-            }
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);
@@ -99,7 +92,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => m_Components.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => m_Components.FirstOrDefault(type.IsInstanceOfType);
-        public T[] GetComponents<T>() => m_Components.OfType<T>().ToArray();
 
         /// <summary>The first T on this object or its descendants, depth first.</summary>
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -137,12 +129,12 @@ namespace UnityEngine
             return default;
         }
 
-        /// <summary>Calls methodName (private too, no parameter or one) on its behaviours, if active.</summary>
-        public void SendMessage(string methodName, object value = null)
+        /// <summary>Calls methodName (private too) on its behaviours, if active.</summary>
+        public void SendMessage(string methodName)
         {
             if (activeInHierarchy)
             {
-                SendToAll(methodName, value);
+                SendToAll(methodName, null);
             }
         }
 

@@ -15,10 +15,9 @@ namespace UnityEngine
         private string m_Name;
         internal bool m_Destroyed;
 
-        public string name { get => GetName(); set => SetName(value); }
+        public string name { get => GetName(); set => m_Name = value; }
 
         internal virtual string GetName() => m_Name;
-        internal virtual void SetName(string value) => m_Name = value;
         internal Object CloneRaw() => (Object)MemberwiseClone();
         private static bool IsNull(Object o) => o is null || o.m_Destroyed;
 
@@ -69,12 +68,6 @@ namespace UnityEngine
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
             GameObject source = original is Component component ? component.m_GameObject : original as GameObject;
-            if (source is null)
-            {
-                Object copy = original.CloneRaw();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
 
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = CopyTree(source, null, map);
@@ -159,7 +152,7 @@ namespace UnityEngine
             {
                 case Object o:
                     return map.TryGetValue(o, out object copy) ? copy : o;
-                case Array array when array.Rank == 1:
+                case Array array:
                     var newArray = (Array)array.Clone();
                     if (!array.GetType().GetElementType().IsValueType)
                     {
@@ -169,14 +162,14 @@ namespace UnityEngine
                         }
                     }
                     return newArray;
-                case IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
+                case IList list:
                     var newList = (IList)Activator.CreateInstance(value.GetType());
                     foreach (object item in list)
                     {
                         newList.Add(Remap(item, map));
                     }
                     return newList;
-                case Events.UnityEventBase e:
+                case Events.UnityEvent e:
                     return e.Copy();
                 default:
                     return value;

@@ -2,7 +2,6 @@
 // renderers, materials, sprites, cameras, screen, input and colliders. Nothing is drawn; each keeps
 // the state the game gives it, for a run to read.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -11,9 +10,6 @@ namespace UnityEngine
     {
         public float duration = 1f;
         public bool loop;
-
-        /// <summary>Plays whenever its object becomes active.</summary>
-        public bool playOnAwake = true;
         private bool m_Playing;
         private double m_PlayTime;
         public bool isPlaying => IsAlive(false);
@@ -56,29 +52,26 @@ namespace UnityEngine
             return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         }
 
+        /// <summary>Plays whenever its object becomes active.</summary>
         internal override void OnActivated()
         {
-            if (playOnAwake)
-            {
-                Play(false);
-            }
+            Play(false);
         }
     }
 
-    /// <summary>Animation state machine: keeps its floats, the last trigger and the last state asked for.</summary>
+    /// <summary>Animation state machine: keeps its floats and the last trigger.</summary>
     public class Animator : Behaviour
     {
         private Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 
         public string LastTrigger { get; private set; }
 
-        /// <summary>The last state passed to CrossFade.</summary>
-        public string CurrentState { get; private set; }
-
         public void SetFloat(string name, float value) => m_Floats[name] = value;
         public float GetFloat(string name) => m_Floats.TryGetValue(name, out float value) ? value : 0f;
         public void SetTrigger(string name) => LastTrigger = name;
-        public void CrossFade(string stateName, float normalizedTransitionDuration) => CurrentState = stateName;
+        public void CrossFade(string stateName, float normalizedTransitionDuration)
+        {
+        }
 
         internal override void OnCloned()
         {
@@ -89,7 +82,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public Material[] materials { get; set; } = { new Material() };
+        public Material[] materials { get; } = { new Material() };
     }
 
     /// <summary>Keeps texture offsets by texture name.</summary>
@@ -98,7 +91,7 @@ namespace UnityEngine
         private readonly Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
 
         public void SetTextureOffset(string name, Vector2 value) => m_Offsets[name] = value;
-        public Vector2 GetTextureOffset(string name) => m_Offsets.TryGetValue(name, out Vector2 value) ? value : Vector2.zero;
+        public Vector2 GetTextureOffset(string name) => m_Offsets[name];
     }
 
     public class SpriteRenderer : Renderer
@@ -113,18 +106,15 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        /// <summary>The first enabled camera on an active object.</summary>
-        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled);
-
         public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
     }
 
-    /// <summary>Screen size in pixels; the host may set it.</summary>
+    /// <summary>Screen size in pixels.</summary>
     public static class Screen
     {
-        public static int width { get; set; } = 1920;
+        public static int width { get; } = 1920;
 
-        public static int height { get; set; } = 1080;
+        public static int height { get; } = 1080;
     }
 
     /// <summary>Pointer position in screen pixels; the host sets it, as a finger would move it.</summary>
@@ -135,6 +125,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
+        public bool enabled { set { } }
     }
 }

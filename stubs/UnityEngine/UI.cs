@@ -22,7 +22,7 @@ namespace UnityEngine.UI
     /// <summary>A UI button; the host clicks it with onClick.Invoke().</summary>
     public class Button : MonoBehaviour
     {
-        public UnityEvent onClick { get; set; } = new UnityEvent();
+        public UnityEvent onClick { get; } = new UnityEvent();
     }
 }
 
@@ -31,21 +31,18 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
 
     /// <summary>Listeners of an event. Instantiate gives a copy its own list with the same listeners.</summary>
-    public abstract class UnityEventBase
+    public class UnityEvent
     {
         internal List<Delegate> m_Calls = new List<Delegate>();
         public void RemoveAllListeners() => m_Calls.Clear();
 
-        internal UnityEventBase Copy()
+        internal UnityEvent Copy()
         {
-            var copy = (UnityEventBase)MemberwiseClone();
+            var copy = (UnityEvent)MemberwiseClone();
             copy.m_Calls = new List<Delegate>(m_Calls);
             return copy;
         }
-    }
 
-    public class UnityEvent : UnityEventBase
-    {
         public void AddListener(UnityAction call) => m_Calls.Add(call);
 
         public void Invoke()
@@ -78,11 +75,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IPointerClickHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
     }
 
     public interface IDeselectHandler
