@@ -12,18 +12,27 @@ using UnityEngine;
 /// </summary>
 public static class PlayerExample
 {
-    public static void Run()
+    /// <summary>
+    /// A fresh scene with a player on it, loaded by its first frame.
+    /// </summary>
+    public static Player Scene()
     {
         EngineHost.Start();
-        bool saved = Player.HaveSaves;
         var go = new GameObject("Player");
         go.SetActive(false);
         var player = go.AddComponent<Player>();
         player.CitizenQuests = go.AddComponent<QuestManagerBasic>();
         player.CitizenQuests.key = "citizen";
         go.SetActive(true);
-        Player.OnLevelUp += LevelUp;
         EngineHost.Frame();
+        return player;
+    }
+
+    public static void Run()
+    {
+        bool saved = Player.HaveSaves;
+        var player = Scene();
+        Player.OnLevelUp += LevelUp;
         var items = player.Items;
         var silo = items.GetStorage(4);
         Console.WriteLine(saved ? "Loaded the save in " + Player.SavePath : "New player");

@@ -27,22 +27,6 @@ public class PlayerTests : IDisposable
             Directory.Delete(dir, true);
     }
 
-    /// <summary>
-    /// A fresh scene with a player on it, loaded by its first frame.
-    /// </summary>
-    static Player Scene()
-    {
-        EngineHost.Start();
-        var go = new GameObject("Player");
-        go.SetActive(false);
-        var player = go.AddComponent<Player>();
-        player.CitizenQuests = go.AddComponent<QuestManagerBasic>();
-        player.CitizenQuests.key = "citizen";
-        go.SetActive(true);
-        EngineHost.Frame();
-        return player;
-    }
-
     static long At(int day, int hour)
     {
         return Clocks.ToTime(new DateTime(2024, 5, day, hour, 0, 0, DateTimeKind.Local));
@@ -90,7 +74,7 @@ public class PlayerTests : IDisposable
         try
         {
             Assert.False(Player.HaveSaves);
-            var player = Scene();
+            var player = PlayerExample.Scene();
             Assert.Equal(500, player.Items.ItemCount(player.Items.Coins.id));
             player.Items.AddItem(Bread, 3, null, StatisticTag.NONE);
             player.Items.AddItem(player.Items.Experience.id, 10, null, StatisticTag.NONE);
@@ -98,7 +82,7 @@ public class PlayerTests : IDisposable
             Assert.True(Player.HaveSaves);
 
             events.Clear();
-            var again = Scene();
+            var again = PlayerExample.Scene();
             Assert.NotSame(player, again);
             Assert.Equal(new[] { "before True", "entities", "loaded True", "after True" }, events);
             Assert.Equal(2, again.level);
@@ -121,7 +105,7 @@ public class PlayerTests : IDisposable
     [Fact]
     public void AddPastCapacityIsRefusedOrNotByProcessMethod()
     {
-        var items = Scene().Items;
+        var items = PlayerExample.Scene().Items;
         var silo = items.GetStorage(Wheat);
         int room = silo.Size - silo.CurrentAmount;
 
@@ -142,7 +126,7 @@ public class PlayerTests : IDisposable
     [Fact]
     public void QueuedItemsWaitForRoomThatAnUpgradeMakes()
     {
-        var items = Scene().Items;
+        var items = PlayerExample.Scene().Items;
         var silo = items.GetStorage(Corn);
         int room = silo.Size - silo.CurrentAmount;
 
@@ -166,7 +150,7 @@ public class PlayerTests : IDisposable
     [Fact]
     public void RemovalsAndChecksCountDuplicatesTogetherAndNeverGoBelowZero()
     {
-        var items = Scene().Items;
+        var items = PlayerExample.Scene().Items;
         var twice = new List<Item> { new Item(Wheat, 4), new Item(Wheat, 4) };
         var changes = new List<int>();
         items.ItemsUpdatedEvent += (id, count, tag) => changes.Add(count);
@@ -182,7 +166,7 @@ public class PlayerTests : IDisposable
     [Fact]
     public void ExperienceRaisesTheLevelOncePerThresholdReached()
     {
-        var player = Scene();
+        var player = PlayerExample.Scene();
         var levels = new List<int>();
         Action<Player> up = p => levels.Add(p.level);
         Player.OnLevelUp += up;
@@ -200,7 +184,7 @@ public class PlayerTests : IDisposable
     [Fact]
     public void HoursAndDatesPassedOfflineAndWhileRunning()
     {
-        var player = Scene();
+        var player = PlayerExample.Scene();
         player.LastSaveTime = At(1, 5);
         player.LoadTime = At(1, 7);
         player.CheckTime = At(1, 23);
