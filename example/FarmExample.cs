@@ -25,6 +25,7 @@ public static class FarmExample
     public static Player player;
     public static UISowingInterface window;
     public static Button next;
+    static Transform arrow;
     public static GameCamera cam;
 
     public static void Run()
@@ -116,7 +117,7 @@ public static class FarmExample
         EngineHost.SetField(dot.transform.GetChild(0).GetComponent<SpriteToggle>(), "sprite", dot.transform.GetChild(0).gameObject);
         next = Add<Button>(pager, "next");
         var f = new object[] { "panel", panel.gameObject, "getRecieptItems", Pool(panel, "recipes", typeof(Image), typeof(Button), typeof(SowItemPrefab)),
-            "harvestIcon", Add<Image>(panel, "harvest"), "timers", Pool(window, "timers", typeof(Text)), "nextPageButton", next, "nextArrowImage", Add<Transform>(pager, "arrow"),
+            "harvestIcon", Add<Image>(panel, "harvest"), "timers", Pool(window, "timers", typeof(Text)), "nextPageButton", next, "nextArrowImage", arrow = Add<Transform>(pager, "arrow"),
             "pagesIndicators", dot, "massSelectCategories", new[] { EntityCategory.Field } };
         for (int i = 0; i < f.Length; i += 2)
             EngineHost.SetField(window, (string)f[i], f[i + 1]);
@@ -127,14 +128,14 @@ public static class FarmExample
     }
 
     /// <summary>
-    /// What the window shows: its recipes' components (a column or a row), the page button and
-    /// dots, the harvest icon, the timers.
+    /// What the window shows: its recipes' components (a column or a row), the page button (its
+    /// arrow mirrored: back) and dots, the harvest icon, the timers.
     /// </summary>
     public static string Shown()
     {
         return !window.gameObject.activeSelf ? "closed" : string.Join(" ", window.GetComponentsInChildren<MonoBehaviour>().Select(c => c is SowItemPrefab ? c.GetComponent<Image>().sprite.name
             : c is SpriteToggle ? (((SpriteToggle)c).active ? "(*)" : "( )") : c is Text ? "[" + ((Text)c).text + "]" : c.name == "harvest" && ((Image)c).enabled ? "harvest " + ((Image)c).sprite.name
-            : c == next ? "next" : null).Where(s => s != null)) + (window.Vertical && window.GetComponentInChildren<SowItemPrefab>() ? " (column)" : "");
+            : c == next ? (arrow.localScale.x < 0 ? "back" : "next") : null).Where(s => s != null)) + (window.Vertical && window.GetComponentInChildren<SowItemPrefab>() ? " (column)" : "");
     }
 
     /// <summary>

@@ -81,7 +81,7 @@ public static class TraderExample
         step("Hire, search wheat", () => { t.Hire(t.HirePrices[0]); Console.Write(" found " + string.Join(", ", t.Search(db[4]).Select(i => i + " $" + i.PriceItem().Count)) + ";"); });
         step("Buy 1st found", () => t.BuyHired(t.FoundItems[0]));
         step("Request carrot for " + t.GetRequestPrice() + ", restock", () => { t.Request(db[6]); t.BuySpeedup(); });
-        step("Request plank", () => t.Request(db[11]));
+        step("Request bolt", () => t.Request(db[10]));
         step("Save, load", () => { player.Save(); player.Load(); t = Trader; });
         step("+120 xp", () => items.AddItem(3, 120, null, 0));
     }

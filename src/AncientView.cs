@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// View for an ancient entity: shows one present box per pending reward beyond the first, plays the
+/// View for an ancient entity: shows one present box per pending reward, plays the
 /// collect sequence that opens the boxes, and through static state keeps a single shared bubble
 /// pointing at one ancient.
 /// </summary>
@@ -218,11 +218,11 @@ public class AncientView : MonoBehaviour, IEntityView
 
             yield return new WaitForSeconds(0.2f);
         }
-        // The check is inverted relative to ShowBoxes, so "ready" shows when no rewards remain.
-        // The bubble is reset to the idle Zzz right after.
-        AncientAnim.CrossFade(!Ancient.HaveRewards ? "ready" : "empty", 0f);
+        // As in ShowBoxes, "ready" shows while rewards remain. The bubble is reset to the idle Zzz
+        // right after.
+        AncientAnim.CrossFade(Ancient.HaveRewards ? "ready" : "empty", 0f);
         if (HaveRewardsEffects != null)
-            HaveRewardsEffects.gameObject.SetActive(!Ancient.HaveRewards);
+            HaveRewardsEffects.gameObject.SetActive(Ancient.HaveRewards);
         Bubbles.Hide(Ancient.BubbleNode);
         Bubbles.ShowCustom(Ancient.BubbleNode, Bubbles.BZzz(2f, 2f));
         yield return new WaitForSeconds(1.5f);
@@ -241,9 +241,8 @@ public class AncientView : MonoBehaviour, IEntityView
     private void UpdateReward()
     {
         StopAllCoroutines();
-        // RewardsCount - 1 boxes are shown, so the first reward has no box. For example, 3 rewards
-        // show 2 boxes, and 1 reward shows none and the "empty" state.
-        StartCoroutine(ShowBoxes(Ancient.RewardsCount - 1));
+        // One box per pending reward: 3 rewards show 3 boxes, and none shows the "empty" state.
+        StartCoroutine(ShowBoxes(Ancient.RewardsCount));
     }
 
     private IEnumerator ShowBoxes(int dropLength)

@@ -88,10 +88,13 @@ public static class Bubbles
             Object.Destroy(bubble.gameObject);
     }
 
+    /// <summary>
+    /// Leaves a bubble with a tap (the ancients' pointer): only its owner hides it, by Hide(bubble, time).
+    /// </summary>
     static void Hide(Transform node, Predicate<BubbleGroup> which)
     {
         foreach (var bubble in node.GetComponentsInChildren<BubbleGroup>())
-            if (bubble.transform.parent == node && which(bubble))
+            if (bubble.transform.parent == node && bubble.Content.OnTap == null && which(bubble))
                 Hide(bubble, 0f);
     }
 }

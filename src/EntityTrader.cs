@@ -715,6 +715,9 @@ public class EntityTrader : EntityRepairable
     {
         if(!_forced && !CanSell())
         {
+            // With no goods left to send there is nothing to sell or to buy.
+            if(GetItemsSelling().Count == 0)
+                return false;
             // When the player is short of the goods, the shortage purchase is offered. On success
             // the sale is tried again; on cancel, the slots not yet sent are emptied.
             Payment.PurchaseShortage(PlayerItems.AddItemsToListWithoutDuplicates(GetItemsSelling()), StatisticTag.PLAYER_SELLING_OUT, delegate
@@ -745,10 +748,9 @@ public class EntityTrader : EntityRepairable
         else //Если каждый товар, как отдельная пачка - считаем для каждого товара отдельно.
         {
             NextAvailableDuration = 0;
-            // Only items not yet sent get a new Time, but the duration is the largest over all
-            // slots, so an item added later waits as long as the slowest one.
+            // Only the items not yet sent count, so an item added later waits its own time.
             foreach(var item in itemsSelling)
-                if(item != null)
+                if(item != null && !item.TimerStarted)
                     NextAvailableDuration = Mathf.Max(NextAvailableDuration, GetWaitTime(item));
         }
         foreach(var item in itemsSelling)
@@ -995,10 +997,10 @@ public class EntityTrader : EntityRepairable
                 
             foreach (var task in quest.tasks)
             {
-                // The post-decrement runs only while a requested item is being generated. With
-                // requestCount 2, the tasks at counts 2, 1 and 0 pass and the next one breaks, so
-                // up to requestCount + 1 requested items can be added per pass.
-                if (Items.Count >= limit || (generateRequested && requestCount-- < 0))
+                // The decrement runs only while a requested item is being generated. With
+                // requestCount 2, the tasks at counts 2 and 1 pass and the next one breaks, so at
+                // most requestCount requested items are added per pass.
+                if (Items.Count >= limit || (generateRequested && --requestCount < 0))
                     break;
 
                 var ni = new ItemFlagged(task.itemID, task.itemCount);

@@ -277,8 +277,7 @@ public static class Payment
         }
         else
         {
-            // Opens the bank on the first short item's page, not the gem page.
-            UIBank.ShowPage(shortage[0].id);
+            UIBank.ShowGem();
         }
     }
     #endregion
@@ -342,7 +341,7 @@ public static class Payment
     {
         int amount = Player.Current.Items.ItemCount(item.id);
         if (amount >= (int)item.Count) return 0;
-        return ((int)item.Count - amount) * item.Data.hardPrice;
+        return GetHardPrice(new Item(item.id, (int)item.Count - amount));
     }
     /// <summary>
     /// Does nothing if a purchase window is already open or the page is missing, so neither

@@ -25,31 +25,30 @@ public class SimpleTextWrap
 		if (charFirstLine < 0) {
 			charFirstLine = charPerLine;
 		}
-		// Words are packed from the end backwards, so the first-line width applies to the block
-		// appended first, which holds the last words.
+		// Words are packed from the start, so the first-line width applies to the first line.
 		string[]				temp				= inputStr.Split(new char[] { ' ' });
 		System.Text.StringBuilder	sb					= new System.Text.StringBuilder();
-		var							lastWord			= temp.Length - 1;
+		var							firstWord			= 0;
 		var							charPerCurrentLine	= charFirstLine;
-		var							charCurrentLine		= temp[temp.Length-1].Length;
-		for (int i = temp.Length - 2; i >= 0; i--) {
+		var							charCurrentLine		= temp[0].Length;
+		for (int i = 1; i < temp.Length; i++) {
 			// The +1 counts the separating space.
 			if (charCurrentLine + temp[i].Length + 1 > charPerCurrentLine) {
-				for (int j = i + 1; j <= lastWord; j++) {
+				for (int j = firstWord; j < i; j++) {
 					sb.Append(temp[j]);
 					sb.Append(' ');
 					Debug.Log(sb);
 				}
 				sb.Append('\n');
 				charCurrentLine = 0;
-				lastWord = i;
+				firstWord = i;
 				charPerCurrentLine = charPerLine;
 			}
 			charCurrentLine += temp[i].Length + 1;
 		}
-		// The leftover leading words form the final block; each word keeps a trailing space.
+		// The leftover trailing words form the final block; each word keeps a trailing space.
 		if (charCurrentLine != 0) {
-			for (int i = 0; i <= lastWord; i++) {
+			for (int i = firstWord; i < temp.Length; i++) {
 				sb.Append(temp[i]);
 				sb.Append(' ');
 			}				

@@ -46,8 +46,8 @@ public class StorageItem : ClickableItemPrefab {
     public override void OnPointerDown (PointerEventData eventData) {
         MaximazeIcon ();
 
-        if ((UILoadGoods.Instance != null) && UILoadGoods.Instance.isActiveAndEnabled) {
-            // This reads _myItem.Data, which needs the item overload of Init to have been used.
+        // A stored building is not goods, so only an item is selected for loading.
+        if ((_myItem != null) && (UILoadGoods.Instance != null) && UILoadGoods.Instance.isActiveAndEnabled) {
             UILoadGoods.Instance.SelectItem (_myItem.Data);
         }
 

@@ -111,8 +111,8 @@ public class UISowingInterface : SowOrHarwestInterface {
     private void SetIndicatorsActive () {
 
         pagesIndicators.Clear ();
-        // The arrow points forward on the first page and is mirrored on every other page.
-        nextArrowImage.localScale = currentPageNumber == 0 ? Vector3.one : new Vector3 (-1, 1, 1);
+        // The arrow points forward and is mirrored on the last page, from which NextPage wraps to the first.
+        nextArrowImage.localScale = currentPageNumber < recieptList.Count - 1 ? Vector3.one : new Vector3 (-1, 1, 1);
 
         for (int i = 0; i < recieptList.Count; i++) {
             SpriteToggle itemIndicator = pagesIndicators.getElement (i).GetComponent<SpriteToggle> ();
@@ -125,9 +125,8 @@ public class UISowingInterface : SowOrHarwestInterface {
     }
 
     /// <summary>
-    /// Splits the sorted recipes into pages of item ids. Because capacity resets to 0 but the first
-    /// id of the new page is already added, pages after the first can hold one more than
-    /// itemOnPagesCount: 12 recipes give pages of 5 and 7.
+    /// Splits the sorted recipes into pages of at most itemOnPagesCount item ids: 12 recipes give
+    /// pages of 5, 5 and 2.
     /// </summary>
     void SetList (List<ItemCraftData> _reciept) {
         recieptList.Clear ();
@@ -144,7 +143,7 @@ public class UISowingInterface : SowOrHarwestInterface {
                 recieptList.Add (new List<int> (list));
                 list.Clear ();
                 list.Add (item.Item.id);
-                capacity = 0;
+                capacity = 1;
             }
 
         if (list.Count > 0) {
@@ -234,8 +233,7 @@ public class UISowingInterface : SowOrHarwestInterface {
         _reciept = CheckLevelReciept (_reciept);
         if (_reciept.Count <= itemOnPagesCount) {
             SetAxis (_reciept.Count > 2);
-            // Slots start at index 1 here, while the paged path starts at 0.
-            int capacity = 1;
+            int capacity = 0;
             foreach (var item in _reciept) {
                 foreach (var component in item.Components) {
                     SowItemPrefab reciept = getRecieptItems.getElement (capacity).GetComponent<SowItemPrefab> ();

@@ -43,9 +43,9 @@ public class EffectsTests
     [Fact]
     public void WrapPacksLinesByWidthDefaultAndFirstLineWidth()
     {
-        Assert.Equal("ccc ddd eee fff \naaa bbb ", SimpleTextWrap.Wrap("aaa bbb ccc ddd eee fff", 15));
+        Assert.Equal("aaa bbb ccc ddd \neee fff ", SimpleTextWrap.Wrap("aaa bbb ccc ddd eee fff", 15));
         Assert.Equal("aaa bbb ccc ddd eee fff ", SimpleTextWrap.Wrap("aaa bbb ccc ddd eee fff"));
-        Assert.Equal("fff \nccc ddd eee \naaa bbb ", SimpleTextWrap.Wrap("aaa bbb ccc ddd eee fff", 15, 4));
+        Assert.Equal("aaa \nbbb ccc ddd \neee fff ", SimpleTextWrap.Wrap("aaa bbb ccc ddd eee fff", 15, 4));
     }
 
     [Fact]
@@ -130,6 +130,7 @@ public class EffectsTests
         pool.prefabs[prefab.name] = prefab.transform;
 
         var badge = pool.Spawn("Badge").GetComponent<SpawnableUI>();
+        badge.transform.SetParent(null, false);
         badge.Despawn();
 
         Assert.False(pool.IsSpawned(badge.transform));

@@ -69,6 +69,15 @@ public class FarmTests : IDisposable
         return a.ViewGameObject.GetComponent<AncientView>().Presents.Select(p => p.gameObject.activeSelf);
     }
 
+    /// <summary>
+    /// The animator's state, with the glow while it is on.
+    /// </summary>
+    static string Look(EntityAncient a)
+    {
+        var view = a.ViewGameObject.GetComponent<AncientView>();
+        return view.AncientAnim.State + (view.HaveRewardsEffects.gameObject.activeSelf ? " glow" : "");
+    }
+
     static string Bubbles(EntityAncient a)
     {
         return string.Join("+", a.BubbleNode.GetComponentsInChildren<BubbleGroup>().Select(b => b.name));
@@ -87,18 +96,34 @@ public class FarmTests : IDisposable
         Assert.Equal("harvest sickle", Shown());
         Show(0);
         Assert.Equal("Wheat Corn Carrot (column)", Shown());
+        Assert.True(window.GetComponentsInChildren<SowItemPrefab>(true)[1].gameObject.activeSelf);
         Show(4);
         Assert.Equal("closed", Shown());
         Assert.Equal(1, player.Items.ItemCount(7));
-        Show(4);
-        EngineHost.Seconds(0.5f);
-        Assert.Equal("Wheat Corn Corn Wheat Wheat (*) ( ) next (column)", Shown());
-        next.onClick.Invoke();
-        EngineHost.Seconds(0.5f);
-        Assert.Equal("Carrot ( ) (*) next", Shown());
-        next.onClick.Invoke();
-        EngineHost.Seconds(0.5f);
-        Assert.StartsWith("Wheat Corn Corn Wheat Wheat (*) ( )", Shown());
+        Assert.Same(all[0].GetSettings<ComponentJobQueueSettings>().CollectorImage, new ComponentJobQueueSettings { collector = "sickle" }.CollectorImage);
+    }
+
+    [Fact]
+    public void ElevenRecipesMakePagesOf5And5And1WhoseButtonGoesBackOnTheLast()
+    {
+        Scene();
+        var recipes = all[4].GetSettings<ComponentJobQueueSettings>().RecipeList;
+        recipes.AddRange(Enumerable.Range(1, 5).Select(i => new ItemCraftData(ItemDatabase.instance[i], 1, new[] { new Item(6, 1) })));
+        try
+        {
+            Show(4);
+            foreach (var page in new[] { "Wheat Corn Corn Wheat Wheat (*) ( ) ( ) next (column)", "Carrot Carrot Carrot Carrot Carrot ( ) (*) ( ) next (column)",
+                "Carrot ( ) ( ) (*) back", "Wheat Corn Corn Wheat Wheat (*) ( ) ( ) next (column)" })
+            {
+                EngineHost.Seconds(0.5f);
+                Assert.Equal(page, Shown());
+                next.onClick.Invoke();
+            }
+        }
+        finally
+        {
+            recipes.RemoveAll(r => r.Item.id < 6);
+        }
     }
 
     [Fact]
@@ -181,7 +206,7 @@ public class FarmTests : IDisposable
     }
 
     [Fact]
-    public void AncientsShowPresentsPerRewardBeyondTheFirstOpenThemOnCollectAndPointTheLastThatCanBeFed()
+    public void AncientsShowAPresentPerRewardOpenThemOnCollectAndPointTheLastThatCanBeFed()
     {
         Scene();
         var a = all.OfType<EntityAncient>().ToArray();
@@ -191,30 +216,36 @@ public class FarmTests : IDisposable
         a[0].Feed();
         Assert.Equal(new[] { 7, 5, 3 }, new[] { player.Items.ItemCount(4), player.Items.ItemCount(5), Jobs(a[0]).Count });
         Assert.Equal("Coins", Bubbles(a[0]));
-        for (int i = 0; i < 3; i++)
+        Jobs(a[0])[0].endingTime = Clocks.time - 1;
+        EngineHost.Seconds(1);
+        Assert.Equal(new[] { true, false, false }, Presents(a[0]));
+        Assert.Equal("coin+Bolt ready glow", Bubbles(a[0]) + " " + Look(a[0]));
+        for (int i = 1; i < 3; i++)
             Jobs(a[0])[i].endingTime = Clocks.time - 3 + i;
         EngineHost.Seconds(1);
-        Assert.Equal(new[] { true, true, false }, Presents(a[0]));
-        Assert.Equal("Coins+coin", Bubbles(a[0]));
+        Assert.Equal(new[] { true, true, true }, Presents(a[0]));
         effects.Clear();
         a[0].Collect();
         EngineHost.Seconds(3);
         Assert.Equal(new[] { "1 50 Ancient1(Clone)", "10 1 Present0", "11 1 Present1" }, effects);
         Assert.Equal(new[] { false, false, false }, Presents(a[0]));
-        Assert.Equal("Zzz", Bubbles(a[0]));
+        Assert.Equal("Zzz empty", Bubbles(a[0]) + " " + Look(a[0]));
         a[1].BubbleNode.GetComponentsInChildren<BubbleGroup>().Single(b => b.Content.OnTap != null).gameObject.SendMessage("OnTap");
         Assert.Equal(new Vector3(-12, 20, 9), cam.transform.position);
         Assert.Equal("Zzz", Bubbles(a[1]));
     }
 
     [Fact]
-    public void ThePointerSkipsALaterAncientWithRewardsWhoseNeedsCannotBePaid()
+    public void ThePointerSkipsALaterAncientWithRewardsWhoseNeedsCannotBePaidAndStaysOnItsCollect()
     {
         Scene(Farm.Replace("{'id':9,", "{'id':9,'jobs':[{'i':1,'c':80,'e':T-1}],").Replace("{'i':5,'c':6}", "{'i':5,'c':1}"));
         var a = all.OfType<EntityAncient>().ToArray();
-        Assert.Equal(new[] { "Zzz+Ancient1", "" }, a.Select(Bubbles));
+        Assert.Equal(new[] { "Zzz+Ancient1", "coin" }, a.Select(Bubbles));
         player.Items.AddItem(5, 1, null, 0);
-        Assert.Equal(new[] { "Zzz", "Ancient2" }, a.Select(Bubbles));
+        Assert.Equal(new[] { "Zzz", "coin+Ancient2" }, a.Select(Bubbles));
+        a[1].Collect();
+        EngineHost.Seconds(3);
+        Assert.Equal("Ancient2+Zzz", Bubbles(a[1]));
     }
 
     [Fact]

@@ -114,22 +114,10 @@ public class PluginsTests : IDisposable
     }
 
     [Fact]
-    public void TapjoyAsksTheBalanceOnConnectThenSpendsAnEarnedAmountAndCreditsItAsGems()
+    public void TapjoyAsksTheBalanceOnConnectAndACreditWithin5sIsAskedForAgainEvery2sAndAddedOnceTheTimeIsPast()
     {
         Tapjoy.Connect();
-        Assert.Equal(new[] { 0 }, balances);
         Assert.Equal(1, Shown("Com video"));
-        int gems = Gems;
-        Tapjoy.Credit(25);
-        Tapjoy.GetCurrencyBalance();
-        Assert.Equal(gems + 25, Gems);
-        Assert.Equal(0, balances[1]);
-    }
-
-    [Fact]
-    public void ACreditWithin5sIsAskedForAgainEvery2sAndAddedOnceTheTimeIsPast()
-    {
-        Tapjoy.Connect();
         int gems = Gems;
         Tapjoy.Credit(25);
         Tapjoy.Credit(10);

@@ -158,6 +158,7 @@ public class StorehouseTests
     {
         Assert.Equal(2 + 15, Payment.GetHardPrice(new List<Item> { new Item(Coins, 150), new Item(Bolt, 3) }));
         Assert.Equal(10, Payment.GetShortageHardPrice(new List<Item> { new Item(Bolt, 3), new Item(Wheat, 6) }));
+        Assert.Equal(5, Payment.GetShortageHardPrice(new Item(Coins, 1000)));
 
         Payment.PurchaseExact(new Item(Bolt, 2), StatisticTag.BUY, On("exact"), null, null);
         Click<UIItemPurchase>("yesButton");
@@ -172,6 +173,8 @@ public class StorehouseTests
         Assert.Equal(Gems, Win<UIBank>().Page);
         Payment.PurchaseExact(new Item(Coins, 1), StatisticTag.BUY, null, null, null);
         Assert.Equal(Coins, Win<UIBank>().Page);
+        Payment.FastPurchaseShortage(new Item(Plank, 9), StatisticTag.BUY, null, null);
+        Assert.Equal(Gems, Win<UIBank>().Page);
     }
 
     [Fact]
@@ -229,6 +232,7 @@ public class StorehouseTests
         Win<UIItemHint>().Close();
         Win<UILoadGoods>().Open();
         Release(0);
+        Release(2);
         Assert.Equal("UIStorageInterface,UILoadGoods", Open());
         Assert.Equal("Wheat", UILoadGoods.Instance.Selected.name);
     }

@@ -12,7 +12,7 @@ using Flagged = EntityTrader.ItemFlagged;
 
 public class TraderTests : IDisposable
 {
-    const int Coins = 1, Gems = 2, Xp = 3, Wheat = 4, Corn = 5, Carrot = 6, Eggs = 9, Plank = 11;
+    const int Coins = 1, Gems = 2, Xp = 3, Wheat = 4, Corn = 5, Carrot = 6, Eggs = 9, Bolt = 10, Plank = 11;
     readonly string dir = Path.Combine(Path.GetTempPath(), "trader-" + Guid.NewGuid().ToString("N"));
     readonly ItemDatabase db = ItemDatabase.instance;
     EntityTrader t;
@@ -131,8 +131,8 @@ public class TraderTests : IDisposable
         Assert.Equal(14, Held(Gems)[0]);
         Assert.All(t.Items, i => Assert.Equal(Corn, i.id));
 
-        t.Request(db[Plank]);
-        Assert.Equal("The trader cannot bring Plank", soaring.text);
+        t.Request(db[Bolt]);
+        Assert.Equal("The trader cannot bring Bolt", soaring.text);
         Assert.Same(db[Corn], t.ItemRequested);
         t.Request(db[Eggs]);
         t.BuySpeedup();
@@ -178,6 +178,8 @@ public class TraderTests : IDisposable
             Assert.Equal(2 * i, t.GetItemsBeeingSold().Count);
         }
         Assert.Equal(new[] { 0, 14 }, Held(Wheat, Gems));
+        Assert.False(t.Sell());
+        Assert.Equal("", Windows());
     }
 
     [Fact]
@@ -186,9 +188,11 @@ public class TraderTests : IDisposable
         t.SellAsPack = false;
         Item ready = null;
         t.OnRewardReady += i => ready = i;
+        t.SellingLoad(1, new Item(Corn, 3));
         t.SellingLoad(0, new Item(Wheat, 2));
         var item = t.SellingGetItem(0);
         Assert.Equal(4, Held(Wheat)[0]);
+        Assert.InRange(item.Time - Clocks.time, t.GetWaitTime(item) - 1, t.GetWaitTime(item));
         item.Time = Clocks.time + 1;
         while (Clocks.time < item.Time)
             Thread.Sleep(20);

@@ -62,7 +62,9 @@ namespace UnityEngine
     /// <summary>Game data: Resources/&lt;path&gt;.json beside the program; art is a placeholder Sprite.</summary>
     public static class Resources
     {
-        /// <summary>A registered prefab (or null), a Sprite named after the path's last part, else a TextAsset.</summary>
+        private static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+
+        /// <summary>A registered prefab (or null), a Sprite named after the path's last part, else a TextAsset; the same object for the same path.</summary>
         public static T Load<T>(string path) where T : Object
         {
             string name = Path.GetFileName(path);
@@ -70,12 +72,13 @@ namespace UnityEngine
             {
                 return EngineHost.Prefabs.GetValueOrDefault(path) as T;
             }
-            if (typeof(T) == typeof(Sprite))
+            string key = typeof(T).Name + "/" + path;
+            if (!s_Loaded.TryGetValue(key, out Object loaded))
             {
-                return new Sprite { name = name } as T;
+                string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+                s_Loaded[key] = loaded = typeof(T) == typeof(Sprite) ? new Sprite { name = name } : new TextAsset(File.ReadAllText(file)) { name = name };
             }
-            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
-            return new TextAsset(File.ReadAllText(file)) { name = name } as T;
+            return loaded as T;
         }
     }
 

@@ -69,9 +69,11 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => m_Floats[name] = value;
         public float GetFloat(string name) => m_Floats.TryGetValue(name, out float value) ? value : 0f;
         public void SetTrigger(string name) => LastTrigger = name;
-        public void CrossFade(string stateName, float normalizedTransitionDuration)
-        {
-        }
+
+        /// <summary>The state last faded to.</summary>
+        public string State { get; private set; }
+
+        public void CrossFade(string stateName, float normalizedTransitionDuration) => State = stateName;
 
         internal override void OnCloned()
         {
