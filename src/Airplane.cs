@@ -51,10 +51,7 @@ public class Airplane : Vehicle
         Player.OnLoaded += OnLoad;
     }
 
-    /// <summary>
-    /// Named Destroy, not OnDestroy, so Unity never calls it; nothing shown calls it either.
-    /// </summary>
-    private void Destroy()
+    private void OnDestroy()
     {
         Player.OnLoaded -= OnLoad;
     }

@@ -10,8 +10,18 @@ public class AnimJumping : PopOnEnable
     public float JumpHeight = 0.8f;
     public bool JumpInLocalSpace = true;
 
+    Vector3 basePosition;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        basePosition = TransformTarget.localPosition;
+    }
+
     protected override void OnEnable()
     {
+        // A jump cut short by a disable left the target raised and squashed.
+        TransformTarget.localPosition = basePosition;
         TransformTarget.localScale = baseScale;
         base.OnEnable();
         StartCoroutine(JumpAnimation(TransformTarget, (JumpInLocalSpace ? TransformTarget.up : Vector3.up)* JumpHeight, true));

@@ -40,6 +40,11 @@ public class Boat : Vehicle
         Player.OnLoaded += OnLoad;
     }
 
+    private void OnDestroy()
+    {
+        Player.OnLoaded -= OnLoad;
+    }
+
     protected void OnLoad(Player player, bool first)
     {
         // Adds a handler on every load, so repeated loads stack handlers.

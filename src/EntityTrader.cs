@@ -592,7 +592,8 @@ public class EntityTrader : EntityRepairable
     /// <param name="_item">Предмет</param>
     public void SellingLoad(int _slot, Item _item)
     {
-        if(!itemsSelling.IsInRange(_slot) || !CanSell(_item))
+        // A slot whose goods are already sent keeps them until their payout is collected.
+        if(!itemsSelling.IsInRange(_slot) || !CanSell(_item) || (itemsSelling[_slot] != null && itemsSelling[_slot].TimerStarted))
             return;
         // An empty or zero-count item clears the slot. Otherwise a copy is stored, so later
         // changes to the caller's item do not affect it.
@@ -776,9 +777,10 @@ public class EntityTrader : EntityRepairable
             delegate
             {
                 foreach(var item in itemsSelling)
+                    // Math.Min keeps a timer that is already shorter, or already over.
                     if(item != null && item.TimerStarted)
-                        item.Time = Clocks.time +
-                                    (_forceInstant ? 0 : GetWaitTime(SpeedupWaitTime, item));
+                        item.Time = Math.Min(item.Time, Clocks.time +
+                                    (_forceInstant ? 0 : GetWaitTime(SpeedupWaitTime, item)));
                 OnItemUpdate.Execute();
                 RefreshAvailableTime();
             }, null, ViewGameObject);
@@ -927,10 +929,10 @@ public class EntityTrader : EntityRepairable
     /// </summary>
     public bool GetReward()
     {
-        var got = false;
+        var got = true;
         for(int i = 0; i < itemsSelling.Length; i++)
-            if (GetReward(i))
-                got = true;
+            if (!GetReward(i))
+                got = false;
         return got;
     }
 

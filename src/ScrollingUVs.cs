@@ -41,10 +41,18 @@ public class ScrollingUVs : MonoBehaviour {
             {
                 uvOffset.x -= 2.0f;
             }
+            else if (uvOffset.x < -1.0f)
+            {
+                uvOffset.x += 2.0f;
+            }
 
             if (uvOffset.y > 1.0f)
             {
                 uvOffset.y -= 2.0f;
+            }
+            else if (uvOffset.y < -1.0f)
+            {
+                uvOffset.y += 2.0f;
             }
 
             // Accessing materials gives this renderer its own material instances.

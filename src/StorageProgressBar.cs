@@ -37,9 +37,10 @@ public class StorageProgressBar : MonoBehaviour {
             count.text = string.Concat (current, '/', capacity);
         }
 
-        // Each step is a tenth of one unit of capacity, so filling 50 of 100 takes 500 steps of
-        // 0.01 seconds each. This local max hides the field of the same name.
-        float max = Mathf.Clamp ((float) current / capacity, 0, 1), step = 1f / (10 * capacity);
+        // Each step is a tenth of one unit of capacity but at least a hundredth of the bar, so a
+        // full bar takes at most 100 steps of 0.01 seconds each. This local max hides the field
+        // of the same name.
+        float max = Mathf.Clamp ((float) current / capacity, 0, 1), step = 1f / Mathf.Min (10 * capacity, 100);
         if (progress > max) {
             while (progress > max) {
                 progress -= step;
@@ -53,6 +54,8 @@ public class StorageProgressBar : MonoBehaviour {
             }
             yield return null;
         }
+        // The last step may pass the value; the bar ends on it.
+        progress = max;
     }
 
     public float progress {

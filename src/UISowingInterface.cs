@@ -126,10 +126,11 @@ public class UISowingInterface : SowOrHarwestInterface {
 
     /// <summary>
     /// Splits the sorted recipes into pages of at most itemOnPagesCount item ids: 12 recipes give
-    /// pages of 5, 5 and 2.
+    /// pages of 5, 5 and 2. The first page is shown.
     /// </summary>
     void SetList (List<ItemCraftData> _reciept) {
         recieptList.Clear ();
+        currentPageNumber = 0;
 
         _reciept.Sort ();
         nextPageButton.transform.parent.gameObject.SetActive (true);

@@ -183,6 +183,12 @@ public class EffectsTests
         }
         Assert.InRange(highest, 0.9f, 1f);
         Assert.InRange(lowestScale, 0.85f, 0.9f);
+
+        while (go.transform.localPosition.y < 0.5f)
+            EngineHost.Frame();
+        go.SetActive(false);
+        go.SetActive(true);
+        Assert.Equal(Vector3.zero, go.transform.localPosition);
     }
 
     [Fact]
@@ -235,6 +241,9 @@ public class EffectsTests
         Assert.InRange(bar.progress, 0.4f, 0.6f);
         EngineHost.Frames(40);
         Assert.InRange(bar.progress, 0.7f, 0.72f);
+        bar.StartCoroutine(bar.CalcCorotuineProgress(5000, 10000));
+        EngineHost.Frames(30);
+        Assert.Equal(0.5f, bar.progress);
     }
 
     [Fact]

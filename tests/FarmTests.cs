@@ -113,12 +113,16 @@ public class FarmTests : IDisposable
         {
             Show(4);
             foreach (var page in new[] { "Wheat Corn Corn Wheat Wheat (*) ( ) ( ) next (column)", "Carrot Carrot Carrot Carrot Carrot ( ) (*) ( ) next (column)",
-                "Carrot ( ) ( ) (*) back", "Wheat Corn Corn Wheat Wheat (*) ( ) ( ) next (column)" })
+                "Carrot ( ) ( ) (*) back", "Wheat Corn Corn Wheat Wheat (*) ( ) ( ) next (column)", "Carrot Carrot Carrot Carrot Carrot ( ) (*) ( ) next (column)" })
             {
                 EngineHost.Seconds(0.5f);
                 Assert.Equal(page, Shown());
                 next.onClick.Invoke();
             }
+            recipes.RemoveAll(r => r.Item.id < 6);
+            Show(4);
+            EngineHost.Seconds(0.5f);
+            Assert.StartsWith("Wheat Corn Corn Wheat Wheat (*) ( ) next", Shown());
         }
         finally
         {

@@ -29,6 +29,7 @@ public class PortTests : IDisposable
     /// </summary>
     void Scene(int level, long ret = 0)
     {
+        Unsubscribe();
         EngineHost.Start();
         EngineHost.PersistentDataPath = dir;
         File.WriteAllText(Player.SavePath, ("{'level':" + level + ",'items':{'c':[{'i':2,'c':20}]},'data':{'board':{'q':[{'i':0},{'i':1},{'i':2}]},'boat':{'q':[{'i':0,'s':S},{'i':1,'s':S},{'i':2,'s':S}],'r':"
@@ -112,6 +113,12 @@ public class PortTests : IDisposable
             Assert.Equal(x < 20.5f, boat.available);
         }
         Assert.True(boat.transform.up.y > 0.99f);
+
+        var gone = new Vehicle[] { plane, boat };
+        Unsubscribe();
+        Array.ForEach(gone, v => v.transform.position = Vector3.one);
+        player.Load();
+        Assert.All(gone, v => Assert.Equal(Vector3.one, v.transform.position));
     }
 
     [Fact]

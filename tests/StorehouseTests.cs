@@ -197,7 +197,7 @@ public class StorehouseTests
         Click<UIItemPurchase>("yesButton");
         Assert.Equal(new[] { 2, 75, 15, 0, 0 }, new[] { barn.StorageLevel, barn.Size }.Concat(Held(Gems, Bolt, Plank)));
         var bar = Win<UIStorageInterface>().GetComponentInChildren<StorageProgressBar>();
-        Assert.Equal(48 / 50f, bar.progress, 2);
+        Assert.Equal(48 / 50f - 0.01f, bar.progress, 3);
         EngineHost.Seconds(10);
         Assert.Equal(48 / 75f, bar.progress, 2);
         Assert.Empty(calls);

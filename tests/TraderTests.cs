@@ -78,6 +78,8 @@ public class TraderTests : IDisposable
         player.CheckTime -= 13 * 3600;
         player.Save();
         Assert.Empty(stock.Intersect(t.Items));
+        t.SellingLoad(0, new Item(Wheat, 1));
+        Assert.NotNull(t.SellingGetItem(0));
     }
 
     [Fact]
@@ -147,6 +149,7 @@ public class TraderTests : IDisposable
         t.SellingLoad(2, new Item(Wheat, 1));
         t.SellingLoad(2, null);
         var sold = Send();
+        t.SellingLoad(0, new Item(Wheat, 1));
         Assert.Equal(1, t.SellingGetSlot(sold[1]));
         Assert.Equal(new[] { 1, 0 }, Held(Wheat, Corn));
         Assert.Equal(sold, t.GetItemsBeeingSold());

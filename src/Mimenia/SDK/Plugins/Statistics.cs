@@ -178,7 +178,7 @@ namespace Mimenia.SDK.Plugins
 					n += "_";
 			}
 			// Collapses runs of underscores into one.
-			while (n.IndexOf("__") > 0)
+			while (n.IndexOf("__") >= 0)
 				n = n.Replace("__", "_");
 			// Names are capped at 28 characters.
 			if (n.Length > 28)

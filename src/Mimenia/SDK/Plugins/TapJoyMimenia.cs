@@ -55,6 +55,8 @@ namespace Mimenia.SDK.Plugins
 			Tapjoy.OnGetCurrencyBalanceResponse -= OnGetCurrencyBalanceResponseHandler;
 			Tapjoy.OnGetCurrencyBalanceResponseFailure -= OnGetCurrencyBalanceResponseFailureHandler;
 			Tapjoy.OnEarnedCurrency -= OnGetCurrencyEarnedHandler;
+			Player.OnAfterLoaded -= OnGameLoaded;
+			Player.OnLevelUp -= OnLevelUp;
 		}
 
 		/// <summary>
