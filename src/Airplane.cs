@@ -161,7 +161,7 @@ public class Airplane : Vehicle
             return;
         }
 
-        GUIManager.Instanse.OpenWindow<UIOrdersInterface>();
+        GUIManager.Instance.OpenWindow<UIOrdersInterface>();
     }
 
     private void SetupTweener()

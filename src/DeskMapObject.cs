@@ -11,6 +11,6 @@ public class DeskMapObject : MapObject
     /// </summary>
     public override void OnTap()
     {
-        GUIManager.Instanse.OpenWindow<UIOrdersInterface>();
+        GUIManager.Instance.OpenWindow<UIOrdersInterface>();
     }
 }

@@ -12,7 +12,7 @@ public class OnTapWindow : MonoBehaviour {
     void OnTap() {
         // Taps are ignored unless the active player is the current one.
         if (!Mimenia.SDK.Player.Active.IsCurrent()) return;
-        Mimenia.SDK.GUI.WindowBase win = Mimenia.SDK.GUI.GUIManager.Instanse.GetWindow(WindowType);
+        Mimenia.SDK.GUI.WindowBase win = Mimenia.SDK.GUI.GUIManager.Instance.GetWindow(WindowType);
         // A window type with no window makes the tap do nothing.
         if (win != null) win.Open();
     }

@@ -15,7 +15,7 @@ using System.Linq;
 public static class Payment
 {
     public delegate void EventHandler();
-    private static GUIManager gui { get { return GUIManager.Instanse; } }
+    private static GUIManager gui { get { return GUIManager.Instance; } }
 
     #region Pay
 

@@ -267,7 +267,7 @@ public class UISowingInterface : SowOrHarwestInterface {
     #region Singleton
 
     public static void Show (EntityBase entity) {
-        GUIManager.Instanse.GetWindow<UISowingInterface> ().Open ();
+        GUIManager.Instance.GetWindow<UISowingInterface> ().Open ();
         UIFeedBase.CurrentFeedWindow.Init (entity);
     }
 

@@ -87,6 +87,6 @@ public class UISpeedUpPortInterface : WindowBase {
     }
 
     public static void Show () {
-        GUIManager.Instanse.GetWindow<UISpeedUpPortInterface> ().Open ();
+        GUIManager.Instance.GetWindow<UISpeedUpPortInterface> ().Open ();
     }
 }

@@ -9,7 +9,6 @@ namespace Mimenia.SDK.GUI
     public class GUIManager : MonoBehaviour
     {
         public static GUIManager Instance { get; private set; }
-        public static GUIManager Instanse { get { return Instance; } }
 
         private WindowBase[] windows;
 
