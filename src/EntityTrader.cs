@@ -69,7 +69,7 @@ public class EntityTrader : EntityRepairable
             // price 10 and coefficient 1.1 cost 33; 3 items with base price 0 cost 3.
             return new Item(
                 ItemDatabase.instance.basicCurrency,
-                Mathf.Max((int)Count, 1, Mathf.RoundToInt((int)Count * Data.basicPrice * PriceKoef))
+                Mathf.Max(Count, 1, Mathf.RoundToInt(Count * Data.basicPrice * PriceKoef))
             );
         }
 
@@ -597,7 +597,7 @@ public class EntityTrader : EntityRepairable
             return;
         // An empty or zero-count item clears the slot. Otherwise a copy is stored, so later
         // changes to the caller's item do not affect it.
-        var copy = _item != null && (int)_item.Count > 0 ? new ItemTimed(_item) : null;
+        var copy = _item != null && _item.Count > 0 ? new ItemTimed(_item) : null;
         itemsSelling[_slot] = copy;
         // In single-item mode, loading an item starts its sale at once.
         if(copy != null && !SellAsPack)
@@ -637,8 +637,8 @@ public class EntityTrader : EntityRepairable
                 // Each item adds at least its count to p, so items with no base price still add
                 // time. With the default formula, p 100 at level 1 gives round(100 / 1.1) × 30 =
                 // 2730 seconds.
-                cur = item.Data.basicPrice * (int)item.Count;
-                total += Mathf.Max(cur, (int)item.Count);
+                cur = item.Data.basicPrice * item.Count;
+                total += Mathf.Max(cur, item.Count);
             }
 
         int duration = _exp.EvaluateToInt(new Expression.Arg("p", total), new Expression.Arg("l", Player.level));
@@ -664,7 +664,7 @@ public class EntityTrader : EntityRepairable
         // You get sellKoef of the base value, and never less than one currency per item. For
         // example, 5 items at 10 with 0.9 give 45.
         return new Item(ItemDatabase.instance.basicCurrency,
-            Mathf.Max(Mathf.RoundToInt(_item.Data.basicPrice * sellKoef * (int)_item.Count), (int)_item.Count));
+            Mathf.Max(Mathf.RoundToInt(_item.Data.basicPrice * sellKoef * _item.Count), _item.Count));
     }
 
     public Item GetBuyPrice(ItemFlagged _item)
@@ -807,7 +807,7 @@ public class EntityTrader : EntityRepairable
         if(promoteTimes == 0)
             return new Item(ItemDatabase.instance.basicCurrency, 0);
         var price = GetSellPrice(_item);
-        price.Count = Mathf.Max(1, Mathf.RoundToInt((int)price.Count * sellPromotePercentage));
+        price.Count = Mathf.Max(1, Mathf.RoundToInt(price.Count * sellPromotePercentage));
         return price;
     }
 
@@ -1023,7 +1023,7 @@ public class EntityTrader : EntityRepairable
         var price = GetBuyPrice(_item);
         // The space check comes before the money check. When both are lacking, NotEnoughSpace is
         // reported.
-        if(!Player.Current.Items.CanAddItem(_item.id, (int)_item.Count))
+        if(!Player.Current.Items.CanAddItem(_item.id, _item.Count))
             return Result.NotEnoughSpace;
         if(!Player.Current.Items.CanRemoveItem(price))
             return Result.NotEnoughMoney;
@@ -1175,7 +1175,7 @@ public class EntityTrader : EntityRepairable
     /// </summary>
     public void BuyHired(ItemFlagged _item)
     {
-        if(!Player.Items.CanAddItem(_item.id, (int)_item.Count))
+        if(!Player.Items.CanAddItem(_item.id, _item.Count))
         {
             UIExtendStorageInterface.Show(_item);
             return;

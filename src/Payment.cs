@@ -35,7 +35,7 @@ public static class Payment
         List<Item> items = new List<Item>();
         foreach (Item item in recepie.Components)
         {
-            items.Add(new Item(item.id, (int)item.Count));
+            items.Add(new Item(item.id, item.Count));
         }
         Pay(items, pStatisticTag, payAcceptedFunc, payDeclinedFunc, obj);
     }
@@ -121,7 +121,7 @@ public static class Payment
         List<Item> items = new List<Item>();
         foreach (Item item in recepie.Components)
         {
-            items.Add(new Item(item.id, (int)item.Count));
+            items.Add(new Item(item.id, item.Count));
         }
         PurchaseExact(items, pStatisticTag, payAcceptedFunc, payDeclinedFunc, obj);
     }
@@ -199,7 +199,7 @@ public static class Payment
         List<Item> items = new List<Item>();
         foreach (Item item in recepie.Components)
         {
-            items.Add(new Item(item.id, (int)item.Count));
+            items.Add(new Item(item.id, item.Count));
         }
         PurchaseShortage(items, pStatisticTag, payAcceptedFunc, payDeclinedFunc, obj);
     }
@@ -290,7 +290,7 @@ public static class Payment
         List<Item> l = new List<Item>();
         foreach (Item item in price)
         {
-            int shortage = (int)item.Count - Player.Current.Items.ItemCount(item.id);
+            int shortage = item.Count - Player.Current.Items.ItemCount(item.id);
             if (shortage > 0)
             {
                 l.Add(new Item(item.id, shortage));
@@ -305,7 +305,7 @@ public static class Payment
         {
             if (EntityFarm.IsLastSeed(item, null))
             {
-                l.Add(new Item(item.id, (int)item.Count));
+                l.Add(new Item(item.id, item.Count));
             }
         }
         return l;
@@ -326,8 +326,8 @@ public static class Payment
     public static int GetHardPrice(Item item)
     {
         return (item.id == ItemDatabase.instance.basicCurrencyId)
-            ? Mathf.CeilToInt((int)item.Count * ItemDatabase.instance.SoftToHard)
-            : (int)item.Count * item.Data.hardPrice;
+            ? Mathf.CeilToInt(item.Count * ItemDatabase.instance.SoftToHard)
+            : item.Count * item.Data.hardPrice;
     }
     public static int GetShortageHardPrice(List<Item> items)
     {
@@ -340,8 +340,8 @@ public static class Payment
     public static int GetShortageHardPrice(Item item)
     {
         int amount = Player.Current.Items.ItemCount(item.id);
-        if (amount >= (int)item.Count) return 0;
-        return GetHardPrice(new Item(item.id, (int)item.Count - amount));
+        if (amount >= item.Count) return 0;
+        return GetHardPrice(new Item(item.id, item.Count - amount));
     }
     /// <summary>
     /// Does nothing if a purchase window is already open or the page is missing, so neither
@@ -365,10 +365,10 @@ public static class Payment
     {
         foreach (Item item in items)
         {
-            int shortage = (int)item.Count - Player.Current.Items.ItemCount(item.id);
+            int shortage = item.Count - Player.Current.Items.ItemCount(item.id);
             if (shortage <= 0)
             {                
-                Player.Current.Items.RemoveItems(new List<Item>() { new Item(item.id, (int)item.Count) }, obj, pStatisticTag, DisplayType.Normal);
+                Player.Current.Items.RemoveItems(new List<Item>() { new Item(item.id, item.Count) }, obj, pStatisticTag, DisplayType.Normal);
             }
             else
             {

@@ -20,7 +20,7 @@ public class StorageItem : ClickableItemPrefab {
         _myItem = item;
         image.sprite = itemData.icon;
         // The count is truncated to an int for display.
-        int count = (int) item.Count;
+        int count = item.Count;
         countText.text = count.ToString ();
     }
 

@@ -29,7 +29,7 @@ public static class UIExtendStorageInterface {
         // This is the first non-currency price item the player holds too little of. When there is
         // one, the dialog adds a video button for one unit of it.
         Item rareRes = upgradePrice.Find (it => 
-        it.Category != ItemCategory.Currency && (int)it.Count > Player.Current.Items.ItemCount(it.id));
+        it.Category != ItemCategory.Currency && it.Count > Player.Current.Items.ItemCount(it.id));
 
         if(rareRes != null)
             UIDialog.Show(_storage.StorageName.Tag.CapitalLocalize(),
@@ -45,7 +45,7 @@ public static class UIExtendStorageInterface {
     }					 
 
 	public static void Show(Item _itemAdding){
-		Show(Player.Current.Items.GetStorageTight(_itemAdding.id, (int)_itemAdding.Count));
+		Show(Player.Current.Items.GetStorageTight(_itemAdding.id, _itemAdding.Count));
 	}	
 
 	public static void Show(IList<Item> _itemsAdding){

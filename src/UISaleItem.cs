@@ -85,10 +85,10 @@ public class UISaleItem : WindowBase {
         // is first valued at that item's basicPrice. A price of 10 items worth 4 each pays
         // (int)(40 × 0.75) = 30 coins.
         priceItem = sellPrice.id != coinId
-            ? new Item(coinId, (int)(sellPrice.Data.basicPrice * (int)sellPrice.Count*0.75f))
-            : new Item(coinId, (int)((int)sellPrice.Count * 0.75f));
+            ? new Item(coinId, (int)(sellPrice.Data.basicPrice * sellPrice.Count*0.75f))
+            : new Item(coinId, (int)(sellPrice.Count * 0.75f));
         
-        priceText.text = (itemPay * (int)priceItem.Count).ToString();
+        priceText.text = (itemPay * priceItem.Count).ToString();
 
         selectedItem = null;
         selectedEntity = entity;
@@ -107,7 +107,7 @@ public class UISaleItem : WindowBase {
             {
                 selectedItem.Count += 1;
                 itemForLoadText.text = string.Format("{0}/{1}", selectedItem.Count, Player.Current.Items.ItemCount(selectedItem.id));
-                priceText.text = ((int)selectedItem.Count * selectedItem.Data.basicPrice).ToString();
+                priceText.text = (selectedItem.Count * selectedItem.Data.basicPrice).ToString();
             }
         }
         else if (selectedEntity != null)
@@ -118,7 +118,7 @@ public class UISaleItem : WindowBase {
             {
                 entityCount += 1;
                 itemForLoadText.text = string.Format("{0}/{1}", entityCount, itemLeft);
-                priceText.text = (entityCount * (int)priceItem.Count).ToString(); ;
+                priceText.text = (entityCount * priceItem.Count).ToString(); ;
             }
 
         }
@@ -135,7 +135,7 @@ public class UISaleItem : WindowBase {
             {
                 selectedItem.Count -= 1;
                 itemForLoadText.text = string.Format("{0}/{1}", selectedItem.Count, Player.Current.Items.ItemCount(selectedItem.id));
-                priceText.text = ((int)selectedItem.Count * selectedItem.Data.basicPrice).ToString();
+                priceText.text = (selectedItem.Count * selectedItem.Data.basicPrice).ToString();
             }
         }
         else if (selectedEntity != null)
@@ -146,7 +146,7 @@ public class UISaleItem : WindowBase {
             {
                 entityCount -= 1;
                 itemForLoadText.text = string.Format("{0}/{1}", entityCount, itemLeft);
-                priceText.text = (entityCount * (int)priceItem.Count).ToString(); ;
+                priceText.text = (entityCount * priceItem.Count).ToString(); ;
             }
         }
     }
@@ -161,7 +161,7 @@ public class UISaleItem : WindowBase {
         {
             Player.Current.Items.RemoveItem(selectedItem, gameObject, StatisticTag.SELL_STORAGE_ITEM);
 
-            Player.Current.Items.AddItem(Player.Current.Items.Coins.id, (int)selectedItem.Count * selectedItem.Data.basicPrice,
+            Player.Current.Items.AddItem(Player.Current.Items.Coins.id, selectedItem.Count * selectedItem.Data.basicPrice,
                 gameObject, StatisticTag.SELL_STORAGE_ITEM);
         }
         else if (selectedEntity != null)
@@ -169,7 +169,7 @@ public class UISaleItem : WindowBase {
             for (int i = 0; i < entityCount; i++)
                 Player.Current.Entities.RemoveEntityFromStorage(selectedEntity);
 
-            Player.Current.Items.AddItem(Player.Current.Items.Coins.id, entityCount * (int)priceItem.Count,
+            Player.Current.Items.AddItem(Player.Current.Items.Coins.id, entityCount * priceItem.Count,
                 gameObject, StatisticTag.SELL_STORAGE_ITEM);
         }
 
