@@ -641,8 +641,7 @@ public class EntityTrader : EntityRepairable
                 total += Mathf.Max(cur, item.Count);
             }
 
-        int duration = _exp.EvaluateToInt(new Expression.Arg("p", total), new Expression.Arg("l", Player.level));
-        return duration;
+        return _exp.EvaluateToInt(new Expression.Arg("p", total), new Expression.Arg("l", Player.level));
     }
 
     /// <summary>

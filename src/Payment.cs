@@ -61,8 +61,7 @@ public static class Payment
             }
             return;
         }
-        List<Item> items2 = new List<Item>() { item };
-        Pay(items2, pStatisticTag, payAcceptedFunc, payDeclinedFunc, obj);
+        Pay(new List<Item>() { item }, pStatisticTag, payAcceptedFunc, payDeclinedFunc, obj);
     }
     /// <summary>
     /// Charges the full price if nothing is short; otherwise offers to buy only the shortfall with
@@ -331,8 +330,7 @@ public static class Payment
     }
     public static int GetShortageHardPrice(List<Item> items)
     {
-        var shortItems = GetResourceShortage(items);
-        return GetHardPrice(shortItems);
+        return GetHardPrice(GetResourceShortage(items));
     }
     /// <summary>
     /// Zero when the owned amount covers the count.

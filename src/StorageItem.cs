@@ -19,9 +19,7 @@ public class StorageItem : ClickableItemPrefab {
         entityData = null;
         _myItem = item;
         image.sprite = itemData.icon;
-        // The count is truncated to an int for display.
-        int count = item.Count;
-        countText.text = count.ToString ();
+        countText.text = item.Count.ToString ();
     }
 
     /// <summary>

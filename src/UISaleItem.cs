@@ -118,7 +118,7 @@ public class UISaleItem : WindowBase {
             {
                 entityCount += 1;
                 itemForLoadText.text = string.Format("{0}/{1}", entityCount, itemLeft);
-                priceText.text = (entityCount * priceItem.Count).ToString(); ;
+                priceText.text = (entityCount * priceItem.Count).ToString();
             }
 
         }
@@ -146,7 +146,7 @@ public class UISaleItem : WindowBase {
             {
                 entityCount -= 1;
                 itemForLoadText.text = string.Format("{0}/{1}", entityCount, itemLeft);
-                priceText.text = (entityCount * priceItem.Count).ToString(); ;
+                priceText.text = (entityCount * priceItem.Count).ToString();
             }
         }
     }
