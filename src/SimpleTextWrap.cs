@@ -26,16 +26,16 @@ public class SimpleTextWrap
 			charFirstLine = charPerLine;
 		}
 		// Words are packed from the start, so the first-line width applies to the first line.
-		string[]				temp				= inputStr.Split(new char[] { ' ' });
+		string[]				words				= inputStr.Split(new char[] { ' ' });
 		System.Text.StringBuilder	sb					= new System.Text.StringBuilder();
 		var							firstWord			= 0;
 		var							charPerCurrentLine	= charFirstLine;
-		var							charCurrentLine		= temp[0].Length;
-		for (int i = 1; i < temp.Length; i++) {
+		var							charCurrentLine		= words[0].Length;
+		for (int i = 1; i < words.Length; i++) {
 			// The +1 counts the separating space.
-			if (charCurrentLine + temp[i].Length + 1 > charPerCurrentLine) {
+			if (charCurrentLine + words[i].Length + 1 > charPerCurrentLine) {
 				for (int j = firstWord; j < i; j++) {
-					sb.Append(temp[j]);
+					sb.Append(words[j]);
 					sb.Append(' ');
 					Debug.Log(sb);
 				}
@@ -44,12 +44,12 @@ public class SimpleTextWrap
 				firstWord = i;
 				charPerCurrentLine = charPerLine;
 			}
-			charCurrentLine += temp[i].Length + 1;
+			charCurrentLine += words[i].Length + 1;
 		}
 		// The leftover trailing words form the final block; each word keeps a trailing space.
 		if (charCurrentLine != 0) {
-			for (int i = firstWord; i < temp.Length; i++) {
-				sb.Append(temp[i]);
+			for (int i = firstWord; i < words.Length; i++) {
+				sb.Append(words[i]);
 				sb.Append(' ');
 			}				
 		}
