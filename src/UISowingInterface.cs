@@ -173,11 +173,11 @@ public class UISowingInterface : SowOrHarwestInterface {
                 return;
             }
         } else if (_entity is EntityCrafter) {
-            EntityCrafter wsp = (EntityCrafter) _entity;
+            EntityCrafter crafter = (EntityCrafter) _entity;
 
             // A crafter holding a finished drop is collected straight away and opens no list.
-            if (wsp.jobs.GotDrop ()) {
-                wsp.TryCollect ();
+            if (crafter.jobs.GotDrop ()) {
+                crafter.TryCollect ();
                 return;
             } else {
                 mode = Mode.BeginJob;
